@@ -1,0 +1,59 @@
+using UnityEngine;
+using Oni;
+
+public class EnemyIntroPlan : MonoBehaviour {
+
+	public GameObject Destination;
+	public float Speed;
+
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		transform.position = Vector3.MoveTowards(transform.position, Destination.transform.position, Speed*Time.deltaTime);
+		if (transform.position == Destination.transform.position) {
+			gameObject.SendMessage("NeedPlan", SendMessageOptions.DontRequireReceiver);
+			GameObject.Destroy(this);
+		}
+	}
+
+	public static EnemyIntroPlan Create(GameObject go, GameObject dest, float speed) {
+		EnemyIntroPlan userData = go.AddComponent <EnemyIntroPlan> ();
+		userData.Destination = dest;
+		userData.Speed = speed;
+		return userData;
+	}
+
+	public static EnemyIntroPlan CreateIntro(GameObject go, GameObject dest, float speed) {
+		EnemyIntroPlan userData = go.AddComponent <EnemyIntroPlan> ();
+		go.transform.position = StageObject.Instance().getPlatformObjectInit().transform.position;
+		userData.Destination = dest;
+		userData.Speed = speed;
+		return userData;
+	}
+
+	public static EnemyIntroPlan CreateIntro(GameObject go, float speed) {
+		EnemyIntroPlan userData = go.AddComponent <EnemyIntroPlan> ();
+		go.transform.position = StageObject.Instance().getPlatformObjectInit().transform.position;
+		userData.Destination = StageObject.Instance().getPlatformObject();
+		userData.Speed = speed;
+		return userData;
+	}
+
+	public static EnemyIntroPlan CreateMover(GameObject go, GameObject dest, float speed) {
+		EnemyIntroPlan userData = go.AddComponent <EnemyIntroPlan> ();
+		userData.Destination = dest;
+		userData.Speed = speed;
+		return userData;
+	}
+
+	public static EnemyIntroPlan CreateMover(GameObject go, float speed) {
+		EnemyIntroPlan userData = go.AddComponent <EnemyIntroPlan> ();
+		userData.Destination = StageObject.Instance().getPlatformObject();
+		userData.Speed = speed;
+		return userData;
+	}
+}

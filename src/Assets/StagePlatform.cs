@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class StagePlatform : MonoBehaviour 
+{
+	void Start () {
+	
+	}
+}

@@ -1,0 +1,12 @@
+namespace GoogleMobileAds.Api
+{
+	public interface IInAppPurchaseResult
+	{
+		void FinishPurchase();
+
+		string ProductId
+		{
+			get;
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace Com.Google.Android.Gms.Common.Api
+{
+	public interface Result
+	{
+		Status getStatus();
+	}
+}
