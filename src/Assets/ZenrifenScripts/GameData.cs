@@ -76,7 +76,7 @@ public class GameData : MonoBehaviour {
 	public void LoadLevel(string name, string text = "Loading...") {
 		Instantiate(GO_LoadLevelBackground);
 		ScoreChangeObject.ClearAll ();
-		ScoreChangeObject.Create(transform, GO_ScoreChangeObject, text, Cache.StyleScreenDialog).MaxChange = 0f;
+		ScoreChangeObject.Create(transform, GO_ScoreChangeObject, text, Cache.StyleScreenDialog, 0).MaxChange = 0f;
 		StartCoroutine (loadLevelAsync(name));
 	}
 
@@ -320,7 +320,7 @@ public class GameData : MonoBehaviour {
 
 	internal void ShowUpdate(string text) {
 		ScoreChangeObject.ClearAll (0);
-		ScoreChangeObject GO = ScoreChangeObject.Create (StageCenterObject, StageObject.Instance ().Prefab_ScoreChangeObject, text);
+		ScoreChangeObject GO = ScoreChangeObject.Create (StageCenterObject, StageObject.Instance ().Prefab_ScoreChangeObject, text, 0);
 		GO.MaxChange = 0.0f;
 	}
 

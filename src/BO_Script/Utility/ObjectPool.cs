@@ -32,7 +32,7 @@ namespace BraroVia.Utility {
 		}
 
 		public static ObjectPool Add(List<ObjectPool> c, ObjectPool component, bool active = true){
-			component._isPooled = true;
+			component._isPooled = !active;
 			component.gameObject.SetActive(active);
 			c.Add(component);
 			return component;

@@ -134,7 +134,7 @@ public class EnemyControl : MonoBehaviour {
 			&& (Time.time - lastChangeScore) < ScoreShowTextHitTime) {
 			lastObject.ChangeScore (value);
 		} else {
-			lastObject = ScoreChangeObject.Create (this.transform, StageObject.Instance().Prefab_ScoreChangeObject, value);
+			lastObject = ScoreChangeObject.Create (this.transform, StageObject.Instance().Prefab_ScoreChangeObject, value, 3);
 			lastChangeScore = Time.time;
 		}
 	}

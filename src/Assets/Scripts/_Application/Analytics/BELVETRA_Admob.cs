@@ -24,6 +24,10 @@ public class BELVETRA_Admob : MonoBehaviour
 
 	private readonly string AdAuthID_interestial = "YOUR_INTERSTITIAL_AD_UNIT_ID";
 
+	private readonly string AdAuthID_banner = "YOUR_BANNER_AD_UNIT_ID";
+
+	private BannerView bannerView;
+
 	private static AndroidJavaObject java = null;
 
 	private static BELVETRA_Admob me;
@@ -50,6 +54,16 @@ public class BELVETRA_Admob : MonoBehaviour
 			interestialAd.AdClosing += new System.EventHandler<System.EventArgs>(Interestial_AdClosing);
 			interestialAd.AdClosed += new System.EventHandler<System.EventArgs>(Interestial_AdClosed);
 			interestialAd.AdLeftApplication += new EventHandler<EventArgs>(Interestial_AdLeftApplication);
+		}
+	}
+	
+	void Start ()
+	{
+		if(ShowOnStart){
+			bannerView = new BannerView(AdAuthID_banner, AdSize.Banner, ShowInBottom ? AdPosition.Bottom : AdPosition.Top);
+			bannerView.AdLoaded += (sender, e) => { if(AdLoadcallback != null) AdLoadcallback(true); };
+			bannerView.AdFailedToLoad += (sender, e) => { if(AdLoadcallback != null) AdLoadcallback(false); };
+			bannerView.LoadAd(new AdRequest.Builder().Build());
 		}
 	}
 	
