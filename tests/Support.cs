@@ -10,10 +10,10 @@ using Xunit;
 static class Play
 {
 	// Boots the start's scenes into a new data folder, loads Intro (where GameData lives), then the given scene.
-	public static void Boot(string scene = "Intro", string player = null) {
+	public static void Boot(string scene = "Intro", string player = null, string folder = null) {
 		Environment.SetEnvironmentVariable("SURVIVE_PLAYER", player);
 		EngineHost.Echo = false;
-		Game.Boot(Path.Combine(Path.GetTempPath(), "survive-tests", Guid.NewGuid().ToString("N")));
+		Game.Boot(folder ?? Path.Combine(Path.GetTempPath(), "survive-tests", Guid.NewGuid().ToString("N")));
 		GameData.Me = null;
 		typeof(GameData).GetField("isActivated", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		GameData.tryAgain = new GameData.TryAgainObject();

@@ -8,7 +8,7 @@ public class TipController : MonoBehaviour {
     {
         joystick = FindObjectOfType<JoystickFree>();
         
-        if (joystick != null && Time.timeScale == 1.0f)
+        if (joystick != null && (Time.timeScale == 1.0f || Time.timeScale == GameData.GAME_SPEED))
         {
             joystick.PauseGame();
             int val = PlayerPrefs.GetInt(tip_name + "_", 0);

@@ -170,6 +170,12 @@ namespace GoogleMobileAds.Api
 				banners.Add(banner);
 		}
 
+		internal static void Reset()
+		{
+			banners.Clear();
+			started = false;
+		}
+
 		internal static void Remove(BannerView banner)
 		{
 			banners.Remove(banner);

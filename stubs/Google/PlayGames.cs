@@ -62,6 +62,12 @@ namespace GooglePlayGames
 				instance = new PlayGamesPlatform();
 		}
 
+		internal static void Reset()
+		{
+			instance = null;
+			UnityEngine.Social.Active = null;
+		}
+
 		public static PlayGamesPlatform Activate()
 		{
 			UnityEngine.Social.Active = Instance;

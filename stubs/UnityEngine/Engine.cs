@@ -63,6 +63,8 @@ namespace UnityEngine
 			PlayerPrefs.Reload();
 			Physics2D.Reset();
 			GUI.Reset();
+			GoogleMobileAds.Api.AdMobClock.Reset();
+			GooglePlayGames.PlayGamesPlatform.Reset();
 		}
 
 		public static void RegisterScene(string name, Action build) { scenes[name] = build; }

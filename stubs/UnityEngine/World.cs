@@ -304,7 +304,7 @@ namespace UnityEngine
 		public static void DrawTexture(Rect position, Texture image) { }
 
 		internal static void Shown(Component owner, string old, string value) {
-			if (!owner.Alive || string.IsNullOrEmpty(value) || value == old) return;
+			if (!owner.awoken || !owner.Alive || string.IsNullOrEmpty(value) || value == old) return;
 			string shown = !string.IsNullOrEmpty(old) && value.StartsWith(old) ? value.Substring(old.Length) : value;
 			Debug.Log(owner.name + ": " + shown.TrimEnd('\n'));
 		}

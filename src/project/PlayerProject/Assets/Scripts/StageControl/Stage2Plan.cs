@@ -284,7 +284,7 @@ public class Stage2Plan : Plan
 
 		GameData.Me.UpdatePlayCount(false, false);
 
-		PlayerData.PlayTime = stage.PlayTime;
+		PlayerData.PlayTime += stage.PlayTime;
 		PlayerData.Save();
 
 		GameData.Me.ShowUpdate("Episode 1 Clear!");
