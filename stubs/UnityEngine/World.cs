@@ -43,7 +43,7 @@ namespace UnityEngine
 	{
 		public Vector2 offset;
 
-		internal virtual Rect Bounds() { return new Rect(transform.position.x, transform.position.y, 0, 0); }
+		internal virtual Vector2[] Corners() { Vector2 p = transform.position; return new[] { p, p, p, p }; }
 		internal bool Usable { get { return Alive && enabled; } }
 	}
 
@@ -51,17 +51,15 @@ namespace UnityEngine
 	{
 		public Vector2 size = new Vector2(1, 1);
 
-		internal override Rect Bounds() {
-			Vector3 s = transform.lossyScale;
+		// the box turned with its transform, corners in order around it
+		internal override Vector2[] Corners() {
+			Vector3 s = transform.lossyScale, p = transform.position;
 			Quaternion r = transform.rotation;
-			Vector3 center = transform.position + r * Vector3.Scale(s, offset);
-			float hx = Math.Abs(size.x * s.x) / 2, hy = Math.Abs(size.y * s.y) / 2, ex = 0, ey = 0;
-			foreach (Vector3 corner in new[] { new Vector3(hx, hy, 0), new Vector3(hx, -hy, 0) }) {
-				Vector3 v = r * corner;
-				ex = Math.Max(ex, Math.Abs(v.x));
-				ey = Math.Max(ey, Math.Abs(v.y));
-			}
-			return new Rect(center.x - ex, center.y - ey, 2 * ex, 2 * ey);
+			float hx = size.x / 2, hy = size.y / 2;
+			Vector2[] c = new Vector2[4];
+			float[] xs = { -hx, hx, hx, -hx }, ys = { -hy, -hy, hy, hy };
+			for (int i = 0; i < 4; i++) c[i] = p + r * Vector3.Scale(s, new Vector3(offset.x + xs[i], offset.y + ys[i], 0));
+			return c;
 		}
 	}
 
@@ -106,7 +104,29 @@ namespace UnityEngine
 			return all;
 		}
 
-		static bool Overlap(Rect a, Rect b) { return a.x <= b.xMax && b.x <= a.xMax && a.y <= b.yMax && b.y <= a.yMax; }
+		// separating axes: the edges of both boxes
+		static bool Overlap(Vector2[] a, Vector2[] b) { return !Separated(a, b) && !Separated(b, a); }
+
+		static bool Separated(Vector2[] a, Vector2[] b) {
+			for (int i = 0; i < 4; i++) {
+				Vector2 edge = a[(i + 1) % 4] - a[i];
+				Vector2 axis = new Vector2(-edge.y, edge.x);
+				float amin = float.MaxValue, amax = float.MinValue, bmin = float.MaxValue, bmax = float.MinValue;
+				for (int k = 0; k < 4; k++) {
+					float pa = a[k].x * axis.x + a[k].y * axis.y, pb = b[k].x * axis.x + b[k].y * axis.y;
+					amin = Math.Min(amin, pa); amax = Math.Max(amax, pa); bmin = Math.Min(bmin, pb); bmax = Math.Max(bmax, pb);
+				}
+				if (amax < bmin || bmax < amin) return true;
+			}
+			return false;
+		}
+
+		// a collider takes part once every script on its object has started, as Unity starts scripts before physics
+		static bool Started(Collider2D c) {
+			foreach (Component m in c.gameObject.components)
+				if (m is MonoBehaviour && !m.destroyed && ((MonoBehaviour)m).enabled && !((MonoBehaviour)m).started) return false;
+			return true;
+		}
 
 		// Usable only with a zero direction, as the game calls it: the collider under the point.
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) { return Raycast(origin, direction, float.PositiveInfinity, -5); }
@@ -114,7 +134,7 @@ namespace UnityEngine
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask) {
 			RaycastHit2D hit = new RaycastHit2D();
 			foreach (Collider2D c in Colliders()) {
-				if ((layerMask & (1 << c.gameObject.layer)) == 0 || !c.Bounds().Contains(origin)) continue;
+				if ((layerMask & (1 << c.gameObject.layer)) == 0 || !Overlap(c.Corners(), new[] { origin, origin, origin, origin })) continue;
 				if (hit.collider == null || c.transform.position.z < hit.collider.transform.position.z
 				    || (c.transform.position.z == hit.collider.transform.position.z && c.id > hit.collider.id)) {
 					hit.collider = c;
@@ -126,7 +146,8 @@ namespace UnityEngine
 
 		internal static void Step() {
 			List<Collider2D> all = Colliders();
-			List<Rect> bounds = all.ConvertAll(c => c.Bounds());
+			all.RemoveAll(c => !Started(c));
+			List<Vector2[]> bounds = all.ConvertAll(c => c.Corners());
 			HashSet<Tuple<Collider2D, Collider2D>> now = new HashSet<Tuple<Collider2D, Collider2D>>();
 			for (int i = 0; i < all.Count; i++)
 				for (int j = i + 1; j < all.Count; j++) {

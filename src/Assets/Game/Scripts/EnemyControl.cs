@@ -145,6 +145,7 @@ public class EnemyControl : MonoBehaviour {
 		damageMe (damage, true);
 	}
 	private void damageMe(float damage, bool soundEnable) {
+		if (Health <= 0) return;
 		Health -= damage;
 		GameData.Score += GameData.Me.Stage.StagePlane.ScoreMultiplier * damage;
 
