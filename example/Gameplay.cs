@@ -64,7 +64,7 @@ static class Gameplay
 		CratHealth = Crate("CratHealth", "Life", 3);
 
 		TimeWrap = Pic(Build.Prefab("TimeWrap"));
-		Build.Add<TimeWrap>(TimeWrap);
+		Build.Add<TimeWrap>(TimeWrap).ScaleTo = 0.5f;
 		GameObject bar = Shot("SuperPowerLaser", "Untagged", 0.6f, 10f);
 		Build.Add<superPowerLaserBar>(bar).ExplosionPrefab = hit;
 		SuperPower = Pic(Build.Prefab("SuperPower"));

@@ -49,9 +49,10 @@ static class Menus
 		data.TipPrefabs = Gameplay.Tips;
 		Build.Add<BELVETRA_Admob>(root);
 		Build.Add<BELVETRA_Analytics>(root);
-		GameObject log = Build.Obj("LogText", root, 0.02f, 0.9f);
+		GameObject logger = Build.Obj("LOGOBJECT");
+		GameObject log = Build.Obj("LogText", logger, 0.02f, 0.9f);
 		log.SetActive(false);
-		Build.Add<LOGOBJECT>(root).text = Build.Add<GUIText>(log);
+		Build.Add<LOGOBJECT>(logger).text = Build.Add<GUIText>(log);
 	}
 
 	public static void Intro() {

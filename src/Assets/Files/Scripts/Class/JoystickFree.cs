@@ -312,7 +312,7 @@ public class JoystickFree : MonoBehaviour
                 HaptickFeedback.Feedback(hit.transform.localScale.x, hit.transform.localScale.x * 0.85f, 0.2f, hit.transform.gameObject, () =>
                 {
                     GameData.Me.UpdatePlayCount(true, true);
-                    if (!PlayerInput.IsActive())
+                    if (PlayerInput.IsActive())
                     {
                         LOGOBJECT.Clear();
                         LOGOBJECT.Log("## " + PlayerData.PlayTime + " | " + GameData.Me.Stage.PlayTime);
