@@ -118,8 +118,8 @@ static class Gameplay
 		Build.Add<Camera>(cam);
 		Strip("BoundaryCheckingColliderLeft", "b", -7.5f, 0, 1, 10);
 		Strip("BoundaryCheckingColliderRight", "b", 7.5f, 0, 1, 10);
-		Strip("BoundaryCheckingColliderTop", "b", 0, 4.5f, 16, 1);
-		Strip("BoundaryCheckingColliderBottom", "b", 0, -4.5f, 16, 1);
+		Strip("BoundaryCheckingColliderTop", "b", 0, 5.5f, 16, 1);
+		Strip("BoundaryCheckingColliderBottom", "b", 0, -5.5f, 16, 1);
 		Strip("MissileBoundaryLeft", "m", -9, 0, 1, 14);
 		Strip("MissileBoundaryRight", "m", 9, 0, 1, 14);
 		Strip("MissileBoundaryTop", "m", 0, 6, 19, 1);
