@@ -138,8 +138,14 @@ public class EpisodeTests
 	}
 
 	[Fact]
-	public void AnEnemyLeavingAlongTheTopEdgeEscapesOnce() {
+	public void AnEnemyIsCountedOnceWhenHitTwiceInAFrameOrLeavingAlongTheEdge() {
 		Episode("episode_1");
+		EnemyControl hit = Spawn(1, 4, 0);
+		Play.Run(0.04f);
+		hit.Damage(20);
+		hit.Damage(20);
+		Assert.Equal(1, EnemyControl.CountTotalDestryed(1));
+		Assert.Equal(0, EnemyControl.CountTotalInstance(1));
 		Spawn(5, 10, 3.6f);
 		Assert.True(Play.Until(() => EnemyControl.CountTotalEscaped() > 0, 9));
 		Play.Run(0.1f);

@@ -24,6 +24,9 @@ public class MenuTests
 		Assert.True(Play.Printed("label: Loading..."));
 		Play.Run(0.3f);
 		Assert.Equal("SceneStageInfo", Play.Scene);
+		Play.Boot();
+		Play.Key();
+		Assert.True(EngineHost.QuitRequested);
 		Play.NoErrors();
 	}
 
@@ -46,6 +49,10 @@ public class MenuTests
 		Play.Boot("SceneStageInfo");
 		Play.Tap("BtnBack");
 		Play.Run(0.6f);
+		Assert.Equal("Intro", Play.Scene);
+		Play.Boot("SceneStageInfo");
+		Play.Key();
+		Play.Run(0.4f);
 		Assert.Equal("Intro", Play.Scene);
 		Play.NoErrors();
 	}
@@ -80,6 +87,10 @@ public class MenuTests
 		Assert.True(Play.Printed("Open URL http://www.game-studio.example/index.php/survive"));
 		Play.Tap("BtnBack");
 		Play.Run(0.6f);
+		Assert.Equal("Intro", Play.Scene);
+		Play.Boot("Credits");
+		Play.Key();
+		Play.Run(0.4f);
 		Assert.Equal("Intro", Play.Scene);
 		Play.NoErrors();
 	}
