@@ -53,6 +53,7 @@ public class EpisodeTests
 		Play.NoErrors();
 
 		Episode("episode_1", 1);
+		PlayerData.PlayTime = 1000;
 		Assert.True(Play.Until(() => Play.Printed("label: ALERT!"), 4));
 		Assert.True(Play.Printed("label: Enemy approching..."));
 		Assert.True(Play.Until(() => GameData.Me.SuperPowerCount == 1, 6));
@@ -62,6 +63,7 @@ public class EpisodeTests
 		Assert.True(EnemyControl.CountTotalDestryed(2) >= 10);
 		Assert.Equal((long)(int)GameData.Score, GameData.Me.Data.StageBestScores["episode_1"]);
 		Assert.True(GameData.Me.Data.IsLevelUnlocked("episode_2"));
+		Assert.True(PlayerData.PlayTime > 1000, "the episode's play time adds to the total");
 		Play.NoErrors();
 
 		Episode("episode_3");
