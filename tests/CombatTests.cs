@@ -8,15 +8,10 @@ public class CombatTests
 {
 	// An episode with no tips; quiet stops the plan so that no wave or auto fire comes.
 	static PlayerInput Episode(string scene = "episode_2", bool quiet = true) {
-		Play.Boot(scene);
-		foreach (string tip in new[] { "missile_", "super_", "enemy_near_", "controlling_", "leaderboard_" }) PlayerPrefs.SetInt(tip, 3);
+		Play.Episode(scene);
 		Play.Run(0.1f);
 		if (quiet) Object.Destroy(StageObject.Instance().StagePlane);
 		return PlayerInput.Instance;
-	}
-
-	static T Spawn<T>(int type, float x, float y) where T : Component {
-		return ((GameObject)Object.Instantiate(GameData.Me.EnemyPrefabs[type], new Vector3(x, y, 0), Quaternion.identity)).GetComponent<T>();
 	}
 
 	static int Count<T>() where T : Object { return Object.FindObjectsOfType<T>().Length; }
@@ -50,7 +45,7 @@ public class CombatTests
 	public void Enemy1ShotsAreOwnBulletsReusedOnceReturnedAndShowScoreSums() {
 		PlayerInput p = Episode();
 		p.GetComponent<BoxCollider2D>().enabled = false;
-		Enemy1 e = Spawn<Enemy1>(2, 2, 0);
+		Enemy1 e = Play.Spawn<Enemy1>(2, 2, 0);
 		e.CoolTime = 0;
 		e.FireRate = 10;
 		List<int> sizes = new List<int>();
@@ -146,8 +141,8 @@ public class CombatTests
 		Assert.Equal("Empty", GameObject.Find("BtnMissile").GetComponent<Animator>().CurrentClip);
 		Assert.Equal(0, Count<MessileBase>());
 		GameData.Me.MissileCount = 5;
-		Spawn<EnemyControl>(2, 4, 3);
-		EnemyControl b = Spawn<EnemyControl>(2, 4, -3);
+		Play.Spawn<EnemyControl>(2, 4, 3);
+		EnemyControl b = Play.Spawn<EnemyControl>(2, 4, -3);
 		Play.Tap("BtnMissile");
 		Assert.Equal(4, GameData.Me.MissileCount);
 		Assert.True(Play.Until(() => Count<MessileBase>() == 8, 1.5f));
@@ -166,7 +161,7 @@ public class CombatTests
 	public void SuperPowerSweepsLasersThatHurtEnemiesAndReturnEnemyFire() {
 		PlayerInput p = Episode("episode_1", false);
 		Assert.True(Play.Until(() => p.MoverCompleted, 4));
-		EnemyControl enemy = Spawn<EnemyControl>(2, 3, 2);
+		EnemyControl enemy = Play.Spawn<EnemyControl>(2, 3, 2);
 		Fire bullet = Fire.Instantiate(EnemyShot, new Vector3(1, -2, 0), Quaternion.identity);
 		GameData.Me.SuperPowerCount = 1;
 		Play.Run(0.1f);

@@ -9,8 +9,7 @@ public class EpisodeTests
 {
 	// An episode with every tip already seen, from a checkpoint step when one is given.
 	static void Episode(string scene, int step = 0) {
-		Play.Boot(scene);
-		foreach (string tip in new[] { "missile_", "super_", "enemy_near_", "controlling_", "leaderboard_" }) PlayerPrefs.SetInt(tip, 11);
+		Play.Episode(scene);
 		if (step > 0) Checkpoint(scene, step);
 	}
 
@@ -19,9 +18,7 @@ public class EpisodeTests
 		typeof(GameData.TryAgainObject).GetMethod("Set", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(GameData.tryAgain, new object[] { stage, step });
 	}
 
-	static EnemyControl Spawn(int type, float x, float y) {
-		return ((GameObject)Object.Instantiate(GameData.Me.EnemyPrefabs[type], new Vector3(x, y, 0), Quaternion.identity)).GetComponent<EnemyControl>();
-	}
+	static EnemyControl Spawn(int type, float x, float y) { return Play.Spawn<EnemyControl>(type, x, y); }
 
 	static string Text(string name) { return GameObject.Find(name).GetComponent<GUIText>().text; }
 

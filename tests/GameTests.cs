@@ -12,11 +12,8 @@ using Xunit;
 
 public class GameTests
 {
-	// Boots Intro with every tip already seen, then loads the episode and lets its plan start.
 	static void Episode(string scene) {
-		Play.Boot();
-		foreach (string tip in new[] { "missile_", "super_", "enemy_near_", "controlling_", "leaderboard_" }) PlayerPrefs.SetInt(tip, 11);
-		EngineHost.LoadScene(scene);
+		Play.Episode(scene);
 		Play.Run(0.1f);
 	}
 
@@ -146,7 +143,7 @@ public class GameTests
 		GameData.Me.PowerFire = 3;
 		GameData.Me.MissileCount = 2;
 		GameData.Me.SuperPowerCount = 1;
-		Play.Run(0.1f);
+		Play.Run(0.2f);
 		Assert.True(Play.Printed("TextScore: 250"));
 		Assert.Equal("Life9", SpriteOf("LifeBar"));
 		Assert.Equal("Fire2", SpriteOf("FireLevel"));

@@ -26,6 +26,16 @@ static class Play
 		}
 	}
 
+	// An episode scene as a player who has seen every tip finds it (tips pause the game on a new player's first plays).
+	public static void Episode(string scene) {
+		Boot(scene);
+		foreach (string tip in new[] { "missile_", "super_", "enemy_near_", "controlling_", "leaderboard_" }) PlayerPrefs.SetInt(tip, 11);
+	}
+
+	public static T Spawn<T>(int type, float x, float y) where T : Component {
+		return ((GameObject)UnityEngine.Object.Instantiate(GameData.Me.EnemyPrefabs[type], new Vector3(x, y, 0), Quaternion.identity)).GetComponent<T>();
+	}
+
 	public static void Run(float seconds) { EngineHost.Run(seconds); }
 
 	public static bool Until(Func<bool> condition, float maxSeconds) { return EngineHost.RunUntil(condition, maxSeconds); }
