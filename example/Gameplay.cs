@@ -113,9 +113,7 @@ static class Gameplay
 	}
 
 	public static void Episode(string sceneName, System.Type planType) {
-		GameObject cam = Build.Obj("Main Camera", null, 0, 0, -10);
-		cam.tag = "MainCamera";
-		Build.Add<Camera>(cam);
+		Menus.Camera();
 		Strip("BoundaryCheckingColliderLeft", "b", -7.5f, 0, 1, 10);
 		Strip("BoundaryCheckingColliderRight", "b", 7.5f, 0, 1, 10);
 		Strip("BoundaryCheckingColliderTop", "b", 0, 5.5f, 16, 1);

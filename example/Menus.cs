@@ -17,7 +17,7 @@ static class Menus
 		Build.Add<DestroyAfter>(ScreenBlocker).TimeToDestroy = 1f;
 	}
 
-	static GameObject Camera() {
+	public static GameObject Camera() {
 		GameObject cam = Build.Obj("Main Camera", null, 0, 0, -10);
 		cam.tag = "MainCamera";
 		Build.Add<Camera>(cam);

@@ -23,7 +23,7 @@ namespace UnityEngine
 		static readonly List<Coroutine> routines = new List<Coroutine>();
 		static readonly List<KeyValuePair<Object, double>> destroyQueue = new List<KeyValuePair<Object, double>>();
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
-		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<Tuple<Type, string, bool>, MethodInfo> methods = new Dictionary<Tuple<Type, string, bool>, MethodInfo>();
 		static bool building;
 		static string pendingScene;
 		static readonly List<AsyncOperation> pendingOps = new List<AsyncOperation>();
@@ -259,7 +259,7 @@ namespace UnityEngine
 			copy.layer = source.layer;
 			copy.activeSelfFlag = source.activeSelf;
 			Transform st = source.transform, ct = copy.transform;
-			if (parent != null) { parent.children.Add(ct); SetParentRaw(ct, parent); }
+			if (parent != null) { parent.children.Add(ct); ct.parentTransform = parent; }
 			ct.localPos = st.localPos; ct.localRot = st.localRot; ct.localScale = st.localScale;
 			if (st is RectTransform) ((RectTransform)ct).sizeDelta = ((RectTransform)st).sizeDelta;
 			map[source] = copy;
@@ -276,9 +276,6 @@ namespace UnityEngine
 			foreach (Transform child in st.children) CopyTree(child.gameObject, ct, map, pairs);
 			return copy;
 		}
-
-		static readonly FieldInfo parentField = typeof(Transform).GetField("parentTransform", BindingFlags.Instance | BindingFlags.NonPublic);
-		static void SetParentRaw(Transform t, Transform parent) { parentField.SetValue(t, parent); }
 
 		static void CopyFields(Component source, Component target, Dictionary<Object, Object> map) {
 			if (source is Transform) return;
@@ -331,15 +328,19 @@ namespace UnityEngine
 				object result = m.Invoke(c, args);
 				if (name == "Start" && result is IEnumerator && c is MonoBehaviour) ((MonoBehaviour)c).StartCoroutine((IEnumerator)result);
 			} catch (TargetInvocationException e) {
-				Exception inner = e.InnerException ?? e;
-				Errors.Add(inner);
-				Debug.LogError(inner.GetType().Name + ": " + inner.Message + " (" + c.GetType().Name + "." + name + ")\n" + inner.StackTrace);
+				Report(e.InnerException ?? e, c.GetType().Name + "." + name);
 			}
 			return true;
 		}
 
+		// a script's exception is logged and the frame goes on, as in Unity
+		static void Report(Exception e, string where) {
+			Errors.Add(e);
+			Debug.LogError(e.GetType().Name + ": " + e.Message + " (" + where + ")\n" + e.StackTrace);
+		}
+
 		static MethodInfo Find(Type type, string name, bool withArg) {
-			string key = type.FullName + ":" + name + ":" + withArg;
+			Tuple<Type, string, bool> key = Tuple.Create(type, name, withArg);
 			MethodInfo found;
 			if (methods.TryGetValue(key, out found)) return found;
 			for (Type t = type; t != null && found == null && t.Assembly != typeof(EngineHost).Assembly; t = t.BaseType) {
@@ -359,10 +360,8 @@ namespace UnityEngine
 			Advance(c);
 		}
 
-		static readonly Dictionary<Coroutine, int> lastFrame = new Dictionary<Coroutine, int>();
-
 		static void Advance(Coroutine c) {
-			lastFrame[c] = frame;
+			c.advancedFrame = frame;
 			c.resumeAt = -1;
 			c.waitFor = null;
 			while (c.stack.Count > 0) {
@@ -371,8 +370,7 @@ namespace UnityEngine
 				try {
 					moved = top.MoveNext();
 				} catch (Exception e) {
-					Errors.Add(e);
-					Debug.LogError(e.GetType().Name + ": " + e.Message + " (coroutine of " + c.owner.GetType().Name + ")\n" + e.StackTrace);
+					Report(e, "coroutine of " + c.owner.GetType().Name);
 					c.done = true;
 					return;
 				}
@@ -390,12 +388,11 @@ namespace UnityEngine
 			foreach (Coroutine c in routines.ToArray()) {
 				if (!c.done && (c.owner.destroyed || !c.owner.Alive)) c.done = true;
 				if (c.done) continue;
-				if (lastFrame[c] == frame) continue;
+				if (c.advancedFrame == frame) continue;
 				if (c.waitFor != null && !c.waitFor.done) continue;
 				if (c.resumeAt >= 0 && time < c.resumeAt) continue;
 				Advance(c);
 			}
-			foreach (Coroutine c in routines) if (c.done) lastFrame.Remove(c);
 			routines.RemoveAll(c => c.done);
 		}
 

@@ -194,7 +194,7 @@ namespace UnityEngine
 	{
 		internal Vector3 localPos;
 		internal Quaternion localRot = Quaternion.identity;
-		Transform parentTransform;
+		internal Transform parentTransform;
 		internal readonly List<Transform> children = new List<Transform>();
 
 		public Vector3 localScale = Vector3.one;
@@ -269,6 +269,7 @@ namespace UnityEngine
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal double resumeAt = -1;
 		internal Coroutine waitFor;
+		internal int advancedFrame;
 		internal bool done;
 	}
 
