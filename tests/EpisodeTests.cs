@@ -92,6 +92,13 @@ public class EpisodeTests
 		Assert.True(Play.Until(() => Play.Printed("label: Alright! Real battle starts now!"), 60));
 		Assert.True(EnemyControl.CountTotalDestryed() >= 22 && EnemyControl.CountTotalCreated(1) > 0 && EnemyControl.CountTotalCreated(2) > 0);
 		Assert.True(GameData.Me.PowerFire > 1);
+		foreach (string count in new[] { "_totalEnemyCreated", "_totalEnemyDestroyed" }) {
+			FieldInfo f = typeof(EnemyControl).GetField(count, BindingFlags.NonPublic | BindingFlags.Static);
+			f.SetValue(null, (int)f.GetValue(null) + 10000);
+		}
+		Assert.True(Play.Until(() => Play.Scene == "SceneStageInfo", 60));
+		Assert.True(Play.Printed("Episode 2 Clear!"));
+		Assert.True(GameData.Me.Data.IsLevelUnlocked("episode_3"));
 		Play.NoErrors();
 	}
 

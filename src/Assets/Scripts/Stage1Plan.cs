@@ -25,6 +25,7 @@ public class Stage1Plan : Plan
         GameData.Me.AudioLevelSource.clip = LevelSound;
         GameData.Me.ToogleSound(true, true);
 
+        GameData.Me.StageCenterObject = GameObject.Find("StageCenter").transform;
         GameData.Me.MissileCount = MissileMax;
         GameData.Me.PowerFire = 1;
         GameData.Me.Player.FireAuto = false;
@@ -92,8 +93,35 @@ public class Stage1Plan : Plan
             Debug.Log("Plan Stage1 : 5");
         }
 
+        for (; EnemyControl.CountTotalInstance() > 0; ) yield return new WaitForSeconds(1);
+
+        GameData.Me.ClearAllFire();
+        GameData.Me.Player.FireAuto = false;
+        GameData.Me.Data.SetScore(GameData.Me.Stage.StagePlane.DNAME, (int)Mathf.Floor(GameData.Score));
+        GameData.Me.Data.SetLevelUnlocked("episode_3", true);
+
+        GameData.Me.UpdatePlayCount(false, false);
+        PlayerData.PlayTime += stage.PlayTime;
+        PlayerData.Save();
+        GameData.Me.ShowUpdate("Episode 2 Clear!");
+        yield return new WaitForSeconds(1);
+
+        PlayerMover.Attach(GameData.Me.Player.gameObject, GameData.Me.Player.transform, GameData.Me.Stage.PlayerStay, 2);
+        for (; !GameData.Me.Player.MoverCompleted; ) yield return new WaitForSeconds(1);
+        yield return new WaitForSeconds(2);
+        GameData.Me.ShowUpdate("Score " + GameData.Score);
+        PlayerMover.Attach(GameData.Me.Player.gameObject, GameData.Me.Stage.PlayerStay, GameData.Me.Stage.PlayerEnd, 5);
+        for (; !GameData.Me.Player.MoverCompleted; ) yield return new WaitForSeconds(1);
+        yield return new WaitForSeconds(2);
+
+        GameData.Me.ShowAd();
+        yield return new WaitForSeconds(1);
+        GameData.Me.ToogleSound(false, false);
+
         Debug.Log("Plan Stage1 : END");
         Debug.Log("MasterPlan Ends....");
+        Time.timeScale = 1;
+        Application.LoadLevel("SceneStageInfo");
         PlaneEnd();
     }
 
