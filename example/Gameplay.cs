@@ -346,10 +346,14 @@ static class Gameplay
 
 	static void Boss(Enemy11 boss, float x, float y) {
 		boss.CoolTime = 2; boss.CurrentFire2 = enemyFire2;
-		boss.animator = Build.Animator(boss.gameObject, null, Build.Clip("Transform", 1f).Event(1f, "Animation_State1Done"));
-		GameObject beam = Part("BossLaser", boss.gameObject, x - 3, y);
+		// Transform outlasts Enemy11's 3 s wait, its 10 s of laser and 3 s back, so the laser goes on and off again
+		boss.animator = Build.Animator(boss.gameObject, null, Build.Clip("Transform", 17f).Event(17f, "Animation_State1Done"));
+		// the beam across the screen from the boss's nose: its trigger pulses on while "Init" plays
+		GameObject beam = Part("BossLaser", boss.gameObject, x - 8.6f, y);
+		beam.tag = "l";
+		Build.Box(beam, 14, 0.6f).enabled = false;
 		Build.Add<EnemyLaser>(beam);
-		boss.LaserAnimator = Build.Animator(beam, null, Build.Clip("Init", 1f, true));
+		boss.LaserAnimator = Build.Animator(beam, null, Build.Clip("Init", 0.2f, true).Enabled(0, typeof(BoxCollider2D), true).Enabled(0.1f, typeof(BoxCollider2D), false));
 		boss.FireLocation1 = Build.Obj("FireLocation1", boss.gameObject, x - 1.5f, y + 1.2f).transform;
 		boss.FireLocation2 = Build.Obj("FireLocation2", boss.gameObject, x - 1.5f, y - 1.2f).transform;
 		boss.FireLocation3 = Build.Obj("FireLocation3", boss.gameObject, x - 0.5f, y + 1.5f).transform;

@@ -65,26 +65,33 @@ static class Menus
 		intro.textCon1 = Build.Text("Connecting", ui, 0.4f, 0.3f, "Connecting to Google Play...", 12);
 		intro.LoadingObject = Build.Obj("Loading", ui, 0, -2);
 		Build.Add<TEST_SCRIPT>(intro.LoadingObject);
-		intro.btnBackgroundPlay = Build.Button("BtnPlay", ui, 0, 1.25f);
-		intro.btnBackgroundLeaderBoard = Build.Button("BtnLeaderBoard", ui, -4, 0);
-		intro.btnBackgroundAchievements = Build.Button("BtnAchevment", ui, 4, 0);
-		intro.btnBackgroundConnect = Build.Button("BtnConnect", ui, -4, 0);
-		intro.btnFeedback = Build.Button("BtnFeedback", ui, 0, -1.25f);
-		intro.btnCredits = Build.Button("BtnCredits", ui, 0, -2.5f);
-		intro.btnMusic = Build.Button("BtnMusic", ui, 7, 4.2f, 1, 1);
+		intro.btnBackgroundPlay = Build.Button("BtnPlay", ui, 0, 1.25f, 1, 0.67f);
+		intro.btnBackgroundLeaderBoard = Build.Button("BtnLeaderBoard", ui, -4, 0, 1, 0.67f);
+		intro.btnBackgroundAchievements = Build.Button("BtnAchevment", ui, 4, 0, 1, 0.67f);
+		intro.btnBackgroundConnect = Build.Button("BtnConnect", ui, -4, 0, 1, 0.67f);
+		intro.btnFeedback = Build.Button("BtnFeedback", ui, 0, -1.25f, 1, 0.67f);
+		intro.btnCredits = Build.Button("BtnCredits", ui, 0, -2.5f, 1, 0.67f);
+		intro.btnMusic = Build.Button("BtnMusic", ui, 7, 4.2f, 0.56f, 0.56f);
+		// IntroUi presses its buttons from these scales down and back
+		foreach (SpriteRenderer b in new[] { intro.btnBackgroundPlay, intro.btnBackgroundLeaderBoard, intro.btnBackgroundAchievements,
+			intro.btnBackgroundConnect, intro.btnFeedback, intro.btnCredits }) b.transform.localScale = new Vector3(1.5f, 1.5f, 1);
+		intro.btnMusic.transform.localScale = new Vector3(1.8f, 1.8f, 1);
 		intro.spriteMusicOn = Build.Sprite("MusicOn");
 		intro.spriteMusicOff = Build.Sprite("MusicOff");
 	}
 
 	public static void StageSelect() {
-		Camera();
+		// StageInfoInput moves BtnBack by the drag in pixels: this scene's world unit is one pixel
+		GameObject cam = Camera();
+		cam.GetComponent<Camera>().orthographicSize = Screen.height / 2f;
+		cam.transform.position = new Vector3(Screen.width / 2f, Screen.height / 2f, -10);
 		GameObject ui = Build.Obj("StageInfo");
 		StageInfoInput input = Build.Add<StageInfoInput>(ui);
-		input.Center = Build.Obj("Center", ui).transform;
+		input.Center = Build.Obj("Center", ui, Screen.width / 2f, Screen.height / 2f).transform;
 		input.TextScoreBest = Build.Text("TextScoreBest", ui, 0.05f, 0.98f);
 		input.TextScoreTotal = Build.Text("TextScoreTotal", ui, 0.6f, 0.98f);
 		input.PrefabScoreChangeObject = ScoreChange;
-		input.BtnBack = Build.Button("BtnBack", ui, -7, 4.3f, 1, 1).GetComponent<BoxCollider2D>();
+		input.BtnBack = Build.Button("BtnBack", ui, 80, 744, 80, 80).GetComponent<BoxCollider2D>();
 		input.gos = new StageInfoUI[5];
 		for (int i = 0; i < 5; i++) {
 			GameObject stage = Build.Obj("Stage" + (i + 1), ui, 0, 0);

@@ -129,17 +129,32 @@ public class EpisodeTests
 		Assert.Equal(0, stage.IntensivePowerUp + stage.IntensiveMisile);
 		Assert.Equal(new[] { 2, 9 }, new[] { EnemyControl.CountTotalDestryed(), EnemyControl.CountTotalInstance() });
 
-		Watch(enemies, shots, seen, 1.7f);
-		Enemy11 boss = (Enemy11)enemies[9];
-		boss.Damage(150);
-		Play.Run(0.04f);
-		Assert.Equal(1, boss._state);
-		Watch(enemies, shots, seen, 1.1f);
-		Assert.Equal(2, boss._state);
-		Assert.True(Play.Printed("Animation_State1Done ->2"));
+		Watch(enemies, shots, seen, 2.8f);
 		Assert.Equal("1Fire 2Fire 3Fire 3Fire2 5Fire 6Fire 7Fire2 8Fire 9Fire", string.Join(" ", shots));
 		Assert.True(Play.Until(() => EnemyControl.CountTotalEscaped() > 0, 6));
 		Assert.Equal(1, EnemyControl.CountTotalEscaped(5));
+		Play.NoErrors();
+
+		// The boss turns 3 s, its laser hurts a ship that stays in it once per 1.2 s, and is off again from state 3.
+		Episode("episode_1");
+		Enemy11 boss = Play.Spawn<Enemy11>(9, 6, 0);
+		PlayerInput p = PlayerInput.Instance;
+		p.Health = 1e6f;
+		boss.Damage(150);
+		FieldInfo after = typeof(PlayerInput).GetField("laserCanHitAfter", BindingFlags.NonPublic | BindingFlags.Instance);
+		List<float> hits = new List<float>();
+		float on = 0, off = 0;
+		for (int f = 0; f < 1500 && boss._state != 4; f++) {
+			float was = (float)after.GetValue(p);
+			Play.Run(0.02f);
+			if ((float)after.GetValue(p) != was) hits.Add(Time.time);
+			if (on == 0 && boss._state == 2) on = Time.time;
+			if (off == 0 && boss._state == 3) off = Time.time;
+		}
+		Assert.Equal(4, boss._state);
+		Assert.False(boss.LaserAnimator.GetComponent<BoxCollider2D>().enabled);
+		Assert.True(hits.Count >= 7 && hits[0] - on < 0.1f && hits[hits.Count - 1] < off, on + " " + off + ": " + string.Join(" ", hits));
+		for (int i = 1; i < hits.Count; i++) Assert.InRange(hits[i] - hits[i - 1], 1.2f, 1.45f);
 		Play.NoErrors();
 	}
 

@@ -12,12 +12,15 @@ public class MenuTests
 		Assert.True(Play.Printed("TotalScore: Total 120"));
 		Assert.True(Play.Printed("BestScore: Best 120"));
 		Assert.False(GameObject.Find("BtnLeaderBoard") != null, "not signed in: no leaderboard button");
+		Transform feedback = GameObject.Find("BtnFeedback").transform, music = GameObject.Find("BtnMusic").transform;
+		Vector3[] built = { feedback.localScale, music.localScale };
 		Play.Tap("BtnFeedback");
 		Play.Run(0.3f);
 		Assert.True(Play.Printed("Open URL market://details?id=com.examplestudio.Survive"));
 		Play.Tap("BtnMusic");
 		Play.Run(0.3f);
 		Assert.False(GameData.Me.EnableMusic);
+		Assert.Equal(built, new[] { feedback.localScale, music.localScale });
 		Assert.Equal("NO", GameData.Me.Data.ExtraData["PrefMusic"]);
 		Play.Tap("BtnPlay");
 		Play.Run(0.3f);
@@ -47,6 +50,9 @@ public class MenuTests
 		Assert.Equal("episode_1", GameData.Me.EpisodesToLaunch);
 		Assert.Equal("Story", Play.Scene);
 		Play.Boot("SceneStageInfo");
+		Play.Drag(new Vector2(600, 400), new Vector2(550, 400), 5);
+		// four steps of 10 px scroll the episodes, the fifth ends the touch: the back button moves with them
+		Assert.Equal(new Vector2(80 - 40, 744), Program.ScreenPoint(GameObject.Find("BtnBack")));
 		Play.Tap("BtnBack");
 		Play.Run(0.6f);
 		Assert.Equal("Intro", Play.Scene);

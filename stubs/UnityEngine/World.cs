@@ -202,11 +202,30 @@ namespace UnityEngine
 		internal string functionName;
 	}
 
+	// a key of a curve on a component's enabled, as Unity's animation curves set it
+	internal class AnimationKey
+	{
+		internal float time;
+		internal Type component;
+		internal bool enabled;
+	}
+
 	public class AnimationClip : Object
 	{
 		internal float length = 1f;
 		internal bool loop;
 		internal List<AnimationEvent> events = new List<AnimationEvent>();
+		internal List<AnimationKey> keys = new List<AnimationKey>();
+
+		internal AnimationClip Enabled(float time, Type component, bool enabled) {
+			AnimationKey k = new AnimationKey();
+			k.time = time;
+			k.component = component;
+			k.enabled = enabled;
+			keys.Add(k);
+			keys.Sort((a, b) => a.time.CompareTo(b.time));
+			return this;
+		}
 
 		internal AnimationClip Event(float time, string functionName) {
 			AnimationEvent e = new AnimationEvent();
@@ -224,9 +243,10 @@ namespace UnityEngine
 		internal string defaultClip;
 		AnimationClip current;
 		float clipTime;
-		int fired;
+		int fired, keyed;
 		bool begun;
 		Dictionary<string, bool> bools;
+		Dictionary<Behaviour, bool> before;
 
 		public float speed = 1f;
 
@@ -238,19 +258,32 @@ namespace UnityEngine
 			bools.TryGetValue(name, out was);
 			bools[name] = value;
 			if (value && !was) Begin(name);
-			else if (!value && current != null && current.name == name) current = null;
+			else if (!value && current != null && current.name == name) Leave();
 		}
 
 		public void Play(string stateName) { Begin(stateName); }
 
-		public void StopPlayback() { current = null; }
+		public void StopPlayback() { Leave(); }
 
 		void Begin(string name) {
 			AnimationClip clip = clips.Find(c => c.name == name);
 			if (clip == null) return;
+			Leave();
 			current = clip;
 			clipTime = 0;
-			fired = 0;
+			fired = keyed = 0;
+			before = new Dictionary<Behaviour, bool>();
+			foreach (AnimationKey k in clip.keys) {
+				Behaviour b = (Behaviour)gameObject.GetComponent(k.component);
+				if (b != null) before[b] = b.enabled;
+			}
+		}
+
+		// as Unity's Write Defaults: what the clip's curves set goes back as it was before the clip
+		void Leave() {
+			if (before != null) foreach (KeyValuePair<Behaviour, bool> p in before) p.Key.enabled = p.Value;
+			before = null;
+			current = null;
 		}
 
 		internal void Tick(float dt) {
@@ -263,8 +296,12 @@ namespace UnityEngine
 			clipTime += dt * speed;
 			while (current == clip && fired < clip.events.Count && clip.events[fired].time <= clipTime)
 				gameObject.SendMessage(clip.events[fired++].functionName, SendMessageOptions.RequireReceiver);
+			for (; current == clip && keyed < clip.keys.Count && clip.keys[keyed].time <= clipTime; keyed++) {
+				Behaviour b = (Behaviour)gameObject.GetComponent(clip.keys[keyed].component);
+				if (b != null) b.enabled = clip.keys[keyed].enabled;
+			}
 			if (current != clip || clipTime < clip.length) return;
-			if (clip.loop) { clipTime -= clip.length; fired = 0; }
+			if (clip.loop) { clipTime -= clip.length; fired = keyed = 0; }
 			else current = null;
 		}
 	}
