@@ -42,12 +42,14 @@ static class Build
 	}
 
 	// A sprite with a collider, as the game's sprite buttons are: on the UI layer, found by name.
-	public static SpriteRenderer Button(string name, GameObject parent, float x, float y, float width = 1.5f, float height = 1f) {
+	// Width and height are in the world; a scale other than 1 keeps them so.
+	public static SpriteRenderer Button(string name, GameObject parent, float x, float y, float width = 1.5f, float height = 1f, float scale = 1f) {
 		GameObject go = Obj(name, parent, x, y, -1);
 		go.layer = UILayer;
+		go.transform.localScale = new Vector3(scale, scale, 1);
 		SpriteRenderer r = go.AddComponent<SpriteRenderer>();
 		r.sprite = Sprite(name);
-		Box(go, width, height);
+		Box(go, width / scale, height / scale);
 		return r;
 	}
 

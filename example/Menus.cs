@@ -65,17 +65,14 @@ static class Menus
 		intro.textCon1 = Build.Text("Connecting", ui, 0.4f, 0.3f, "Connecting to Google Play...", 12);
 		intro.LoadingObject = Build.Obj("Loading", ui, 0, -2);
 		Build.Add<TEST_SCRIPT>(intro.LoadingObject);
-		intro.btnBackgroundPlay = Build.Button("BtnPlay", ui, 0, 1.25f, 1, 0.67f);
-		intro.btnBackgroundLeaderBoard = Build.Button("BtnLeaderBoard", ui, -4, 0, 1, 0.67f);
-		intro.btnBackgroundAchievements = Build.Button("BtnAchevment", ui, 4, 0, 1, 0.67f);
-		intro.btnBackgroundConnect = Build.Button("BtnConnect", ui, -4, 0, 1, 0.67f);
-		intro.btnFeedback = Build.Button("BtnFeedback", ui, 0, -1.25f, 1, 0.67f);
-		intro.btnCredits = Build.Button("BtnCredits", ui, 0, -2.5f, 1, 0.67f);
-		intro.btnMusic = Build.Button("BtnMusic", ui, 7, 4.2f, 0.56f, 0.56f);
-		// IntroUi presses its buttons from these scales down and back
-		foreach (SpriteRenderer b in new[] { intro.btnBackgroundPlay, intro.btnBackgroundLeaderBoard, intro.btnBackgroundAchievements,
-			intro.btnBackgroundConnect, intro.btnFeedback, intro.btnCredits }) b.transform.localScale = new Vector3(1.5f, 1.5f, 1);
-		intro.btnMusic.transform.localScale = new Vector3(1.8f, 1.8f, 1);
+		// IntroUi presses its buttons from scale 1.5 (BtnMusic 1.8) down and back
+		intro.btnBackgroundPlay = Build.Button("BtnPlay", ui, 0, 1.25f, 1.5f, 1, 1.5f);
+		intro.btnBackgroundLeaderBoard = Build.Button("BtnLeaderBoard", ui, -4, 0, 1.5f, 1, 1.5f);
+		intro.btnBackgroundAchievements = Build.Button("BtnAchevment", ui, 4, 0, 1.5f, 1, 1.5f);
+		intro.btnBackgroundConnect = Build.Button("BtnConnect", ui, -4, 0, 1.5f, 1, 1.5f);
+		intro.btnFeedback = Build.Button("BtnFeedback", ui, 0, -1.25f, 1.5f, 1, 1.5f);
+		intro.btnCredits = Build.Button("BtnCredits", ui, 0, -2.5f, 1.5f, 1, 1.5f);
+		intro.btnMusic = Build.Button("BtnMusic", ui, 7, 4.2f, 1, 1, 1.8f);
 		intro.spriteMusicOn = Build.Sprite("MusicOn");
 		intro.spriteMusicOff = Build.Sprite("MusicOff");
 	}
