@@ -165,9 +165,10 @@ static class Gameplay
 		stage.PlayerStay = Build.Obj("PlayerStay", stageGo, -5, 0).transform;
 		stage.PlayerEnd = Build.Obj("PlayerEnd", stageGo, 11, 0).transform;
 		for (int i = 0; i < 4; i++) stage.PlatformsInit.Add(Build.Obj("PlatformInit" + i, stageGo, 9.5f, 3 - 2 * i));
-		Points(stage.Platforms1, stageGo, 3, 1.5f, 0, -1.5f);
-		Points(stage.Platforms2, stageGo, 4.5f, 3, 0, -3);
-		Points(stage.Platforms3, stageGo, 6, 2.5f, 1, -1, -2.5f);
+		// the scene file's lists replace the ones made at construction, as Unity fills fields before Awake
+		stage.Platforms1 = Points(stageGo, 3, 1.5f, 0, -1.5f);
+		stage.Platforms2 = Points(stageGo, 4.5f, 3, 0, -3);
+		stage.Platforms3 = Points(stageGo, 6, 2.5f, 1, -1, -2.5f);
 		stage.EnemyPrefabs.AddRange(Enemies);
 		stage.Prefab_ScoreChangeObject = Menus.ScoreChange;
 		stage.Prefab_Crat_PowerUp = CratPower;
@@ -281,8 +282,10 @@ static class Gameplay
 		if (tag == "b") Build.Add<BoundaryCheckingCollder>(go);
 	}
 
-	static void Points(List<GameObject> list, GameObject parent, float x, params float[] ys) {
+	static List<GameObject> Points(GameObject parent, float x, params float[] ys) {
+		List<GameObject> list = new List<GameObject>();
 		foreach (float y in ys) list.Add(Build.Obj("Platform", parent, x, y));
+		return list;
 	}
 
 	static GameObject Bot(string name, float y) {

@@ -20,7 +20,7 @@ public class PlayerLaser2 : MonoBehaviour
 	
 	void Update ()
 	{
-		transform.rotation = Quaternion.Euler(0, 0, Mathf.MoveTowards(transform.eulerAngles.z, RotateTo, rotateMaxDelta * Time.deltaTime));
+		transform.rotation = Quaternion.Euler(0, 0, Mathf.MoveTowardsAngle(transform.eulerAngles.z, RotateTo, rotateMaxDelta * Time.deltaTime));
 	}
 	
 	void OnTriggerStay2D (Collider2D coll)

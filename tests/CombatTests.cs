@@ -109,20 +109,27 @@ public class CombatTests
 		return string.Concat(Weapons().Select((c, i) => c - before[i]));
 	}
 
+	// a heading in degrees from -180 to 180
+	static float Turn(Transform t) { float z = t.eulerAngles.z; return z > 180 ? z - 360 : z; }
+
 	[Fact]
 	public void PowerOneToFiveSwitchesWeaponsAndHelperBotsComeAndLeave() {
 		PlayerInput p = Episode();
 		List<string> shots = new List<string>();
+		List<float> turns = new List<float>();
 		for (int power = 1; power <= 5; power++) {
 			GameData.Me.PowerFire = power;
 			p.PowerFireChanged();
 			for (int i = power < 5 ? 0 : -1; i < 3; i++) {
 				shots.Add(Shot());
-				Play.Run(0.5f);
+				Play.Until(() => { turns.AddRange(Object.FindObjectsOfType<PlayerLaser2>().Select(l => Turn(l.transform))); return false; }, 0.5f);
 			}
 			Assert.Equal(power == 1 ? 0 : 2, Count<PlayerBot>());
 		}
 		Assert.Equal("10002 10000 10000 20000 10002 20000 03000 03000 03002 03100 03000 03100 03002 03020 03000 03100", string.Join(" ", shots));
+		// the two lasers of power 5 turn to +30 and -30 degrees and stop there
+		Assert.Equal(30f, turns.Max(), 2);
+		Assert.Equal(-30f, turns.Min(), 2);
 		PlayerBot bot = Object.FindObjectsOfType<PlayerBot>()[0];
 		Assert.True(Vector3.Distance(bot.transform.position, bot.Target.position) < 1);
 		GameData.Me.PowerFire = 1;

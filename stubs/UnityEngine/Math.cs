@@ -287,6 +287,14 @@ namespace UnityEngine
 			if (Math.Abs(target - current) <= maxDelta) return target;
 			return current + Math.Sign(target - current) * maxDelta;
 		}
+
+		// as MoveTowards, along the shorter way round the circle (degrees)
+		public static float MoveTowardsAngle(float current, float target, float maxDelta) {
+			float delta = (target - current) % 360f;
+			if (delta > 180f) delta -= 360f;
+			else if (delta < -180f) delta += 360f;
+			return MoveTowards(current, current + delta, maxDelta);
+		}
 	}
 
 	public static class Random

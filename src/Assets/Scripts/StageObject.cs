@@ -110,6 +110,7 @@ public class StageObject : MonoBehaviour
 
         GameData.Score = 0;
         _lastMissileCountScore = 0;
+        platforms = new List<List<GameObject>> { Platforms1, Platforms2, Platforms3 };
 
         if (GameData.Me != null)
             GameData.Me.Stage = this;
