@@ -1,4 +1,4 @@
-// Issue 2: the plan chain, EnemyTimeOut and GameData.LoadLevel, through the game's own scripts.
+// Issue 2: the plan chain, EnemyTimeOut, GameData.LoadLevel and LevelLoad, through the game's own scripts.
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -62,6 +62,13 @@ public class FrameworkTests
 		Assert.Equal("Intro", Play.Scene);
 		Play.Run(0.1f);
 		Assert.Equal("Credits", Play.Scene);
+		// LevelLoad loads in the background; once the scene is there, it no longer counts as loading
+		GameObject loader = EngineHost.NewPrefab("LevelLoad");
+		loader.AddComponent<LevelLoad>();
+		LevelLoad.Instantiate(loader, "Intro", "Loading...");
+		Play.Run(0.1f);
+		Assert.Equal("Intro", Play.Scene);
+		Assert.False(LevelLoad.isLoading);
 		Play.NoErrors();
 	}
 }

@@ -167,6 +167,9 @@ public class GameTests
 		foreach (string text in new[] { "First", "Second", "Boss 1 of 10", "Power Up", "Wave 2" }) Assert.True(Play.Printed("label: " + text), text);
 		Assert.Equal(new Vector3(0, 3.6f, 0), shown.First(s => s.MyFlag == 1).transform.position);
 		Assert.Equal(new Vector3(-4, -3.5f, 0), shown.First(s => s.MyFlag == 2).transform.position);
+		// GUI rects count y from the top of the screen
+		Rect boss = (Rect)typeof(ScoreChangeObject).GetField("r", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(shown.First(s => s.MyFlag == 1));
+		Assert.Equal(Screen.height - Camera.main.WorldToScreenPoint(new Vector3(0, 3.6f, 0)).y - 10, boss.y, 2);
 
 		GUIText log = UnityEngine.Object.FindObjectOfType<LOGOBJECT>().text;
 		LOGOBJECT.Log("hello");

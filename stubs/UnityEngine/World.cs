@@ -345,6 +345,16 @@ namespace UnityEngine
 		public Font font;
 		public TextAnchor alignment;
 		public GUIStyleState normal = new GUIStyleState();
+
+		public GUIStyle() { }
+
+		public GUIStyle(GUIStyle other) {
+			fontSize = other.fontSize;
+			richText = other.richText;
+			font = other.font;
+			alignment = other.alignment;
+			normal.textColor = other.normal.textColor;
+		}
 	}
 
 	public static class GUI

@@ -27,8 +27,8 @@ public class ScoreChangeObject : MonoBehaviour
     public int FontSizeChanged = 32;
     private Rect r = new Rect(0,0,100,20);
 
-    private static Color fontColor = new Color(177,255,255);
-    private static Color fontOutLineColor = new Color(57, 0, 127);
+    private static Color fontColor = new Color(177/255f,1f,1f);
+    private static Color fontOutLineColor = new Color(57/255f, 0, 127/255f);
 
 	public void ChangeScore(int score)
 	{
@@ -56,12 +56,14 @@ public class ScoreChangeObject : MonoBehaviour
             style.alignment = TextAnchor.MiddleCenter;
             style.font = DefaultFont;
 		}
+		else
+			_FontSize = style.fontSize;
            if(TargetObject != null)
                transform.position = TargetObject.transform.position;
 
 		Vector3 pos = Camera.main.WorldToScreenPoint(transform.position);
 		r.x = pos.x -10;
-		r.y = pos.y -10;
+		r.y = Screen.height - pos.y -10;
 		r.width = 20;
 		r.height = 20;
 		
@@ -181,7 +183,7 @@ public class ScoreChangeObject : MonoBehaviour
         sco.TargetObject = target.gameObject;
 		if(style != null)
 		{
-			sco.style = style;
+			sco.style = new GUIStyle(style);
 			sco.styleGiven = true;
 		}
 		sco.text = Text;

@@ -31,7 +31,7 @@ public class UIUtil
 
 	public static void DrawOutline(Rect pos, string text, GUIStyle style, Color outColor, Color inColor)
 	{
-		GUIStyle originalStyle = style;
+		Color originalColor = style.normal.textColor;
 		style.normal.textColor = outColor;
 		pos.x -= 2f;
 		GUI.Label(pos, text, style);
@@ -45,6 +45,6 @@ public class UIUtil
 		pos.y -= 2f;
 		style.normal.textColor = inColor;
 		GUI.Label(pos, text, style);
-		style = originalStyle;
+		style.normal.textColor = originalColor;
 	}
 }

@@ -35,12 +35,18 @@ public class LevelLoad : MonoBehaviour
         if (async.isDone) {
             Debug.Log("ApplicationLoad Done!");
             __isLoading = false;
+            Destroy(gameObject);
             return;
         }
         Debug.Log("ApplicationLoad Progress = " + async.progress);
 
         rotation.Set(0, rotation.y + Time.deltaTime * rotationSpeed, 0);
         transform.rotation = Quaternion.Euler(rotation);
+    }
+
+    void OnDestroy()
+    {
+        __isLoading = false;
     }
 
     public static LevelLoad Instantiate(GameObject prefab, string levelName, string toShow)
