@@ -206,12 +206,12 @@ public class CombatTests
 		GameData.Me.PowerFire = plan.PowerMax;
 		Crat(GameData.Me.GO_CratPower);
 		Assert.Equal(plan.PowerMax, GameData.Me.PowerFire);
+		GameData.Me.MissileCount = plan.MissileMax - 1;
 		Crat(GameData.Me.GO_CratMissile);
-		Assert.Equal(6, GameData.Me.MissileCount);
+		Assert.Equal(plan.MissileMax, GameData.Me.MissileCount);
 		Assert.True(Play.Printed("label: Missile +1"));
-		GameData.Me.MissileCount = 10;
 		Crat(GameData.Me.GO_CratMissile);
-		Assert.Equal(10, GameData.Me.MissileCount);
+		Assert.Equal(plan.MissileMax, GameData.Me.MissileCount);
 		Assert.True(Play.Printed("label: Missile MAX"));
 		p.Health = 5;
 		Crat(GameData.Me.GO_CratHealth);

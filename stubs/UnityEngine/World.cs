@@ -64,8 +64,6 @@ namespace UnityEngine
 	}
 
 	public class Rigidbody2D : Component { }
-	public class Rigidbody : Component { }
-	public class Collider : Component { }
 
 	public struct RaycastHit2D
 	{
@@ -262,8 +260,6 @@ namespace UnityEngine
 		}
 
 		public void Play(string stateName) { Begin(stateName); }
-
-		public void StopPlayback() { Leave(); }
 
 		void Begin(string name) {
 			AnimationClip clip = clips.Find(c => c.name == name);

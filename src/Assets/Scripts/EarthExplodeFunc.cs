@@ -25,7 +25,7 @@ public class AnimationHelper : MonoBehaviour {
 	}
 
 	public void StopAnimation() {
-		GetComponent<Animator> ().StopPlayback ();
+		GetComponent<Animator> ().speed = 0;
 	}
 
 	public void RestartAfterRandomTime() {

@@ -42,7 +42,7 @@ public class Enemy0 : EnemyControl {
 			if(x > FireUpTime1 && x < FireUpTime2) {
 				Quaternion q = Quaternion.LookRotation(PlayerInput.Instance.transform.position - AttackObject.position);
 				q.Set (0f, 0f, q.z, q.w);
-				Fire.Instantiate (CurrentFire, transform.position, q).Speed = 3f;
+				Fire.Instantiate (CurrentFire, AttackObject.position, q).Speed = 3f;
 			} else if ( x > FireUpTime2) {
 				Quaternion q = Quaternion.LookRotation(PlayerInput.Instance.transform.position - AttackObject.position);
 				q.Set (0f, 0f, q.z, q.w);

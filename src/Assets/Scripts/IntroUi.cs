@@ -172,7 +172,7 @@ public class IntroUi : MonoBehaviour
                         {
                             if (BELVETRA_Analytics.Instance)
                             {
-                                BELVETRA_Analytics.Instance.Event("Settings", "Music", "Off");
+                                BELVETRA_Analytics.Instance.Event("Settings", "Music", GameData.Me.EnableMusic ? "Off" : "On");
                             }
                             HaptickFeedback.Feedback(1.8f, 1.5f, 0.2f, hit.transform.gameObject,
                                 () => GameData.Me.EnableMusic = !GameData.Me.EnableMusic, false);

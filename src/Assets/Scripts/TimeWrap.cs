@@ -33,7 +33,8 @@ public class TimeWrap : MonoBehaviour {
     }
 
 	void OnDestroy() {
-		_instance = null;
+		if (_instance == this)
+			_instance = null;
 		foreach (AudioSource a in GameObject.FindObjectsOfType<AudioSource> ()) {
 			a.pitch = 1f;
 		}

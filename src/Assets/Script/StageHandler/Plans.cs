@@ -822,7 +822,7 @@ public class PlayerInput : MonoBehaviour {
 		}
 		else if(whichBonus == "Missile")
 		{
-			if(GameData.Me.MissileCount < 10) {
+			if(GameData.Me.MissileCount < GameData.Me.Stage.StagePlane.MissileMax) {
 				GameData.Me.MissileCount++;
 				GameData.Me.PlayerUpdate("Missile +1");
 			}
@@ -834,10 +834,10 @@ public class PlayerInput : MonoBehaviour {
 		{
 			Health += howMuch;
 			
-			if(Health > GameData.Me.Stage.StagePlane.HealthMax) {
+			if(Health > GameData.Me.Stage.StagePlane.HealthMax)
 				Health = GameData.Me.Stage.StagePlane.HealthMax;
+			else
 				GameData.Me.PlayerUpdate("Shield +3");
-			}
 		}
 	}
 

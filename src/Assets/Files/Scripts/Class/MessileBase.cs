@@ -36,7 +36,8 @@ public class MessileBase : MonoBehaviour
 		}
 		_currentAlterTime = 0;
 		_coolTime = Time.time + CoolTime;
-		Target = EnemyControl.MarkedEnemy;
+		if (Target == null)
+			Target = EnemyControl.MarkedEnemy;
 
 	}
 	
@@ -93,8 +94,8 @@ public class MessileBase : MonoBehaviour
 			}
 			coll.gameObject.SendMessage("Damage", Damage, SendMessageOptions.DontRequireReceiver);
 			GetComponent<ParticleSystem>().enableEmission = false;
-			Destroy(GetComponent<Rigidbody>());
-			Destroy(GetComponent<Collider>());
+			Destroy(GetComponent<Rigidbody2D>());
+			Destroy(GetComponent<Collider2D>());
 			Destroy(GetComponent<Renderer>());
 			Destroy(this);
 			Destroy(gameObject, 3);
@@ -103,8 +104,8 @@ public class MessileBase : MonoBehaviour
 		else if (coll.tag == CommonTags.MISSILE_BOUNDARY)
 		{
 			GetComponent<ParticleSystem>().enableEmission = false;
-			Destroy(GetComponent<Rigidbody>());
-			Destroy(GetComponent<Collider>());
+			Destroy(GetComponent<Rigidbody2D>());
+			Destroy(GetComponent<Collider2D>());
 			Destroy(GetComponent<Renderer>());
 			Destroy(this);
 			Destroy(gameObject, 3);
