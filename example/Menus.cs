@@ -128,6 +128,7 @@ static class Menus
 		text.EpisodeImage = Build.Add<Image>(new GameObject("EpisodeImage", typeof(RectTransform)));
 		text.BtnNext = (RectTransform)new GameObject("BtnPlayStory", typeof(RectTransform)).transform;
 		text.BtnPrev = (RectTransform)new GameObject("BtnPrevStory", typeof(RectTransform)).transform;
+		text.EpisodeImage.transform.parent = text.BtnNext.parent = text.BtnPrev.parent = panel.transform;
 		text.BtnNext.position = new Vector3(1100, 60, 0);
 		text.BtnPrev.position = new Vector3(180, 60, 0);
 	}

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 static class Program
@@ -21,7 +22,7 @@ static class Program
 			string line = raw.Trim();
 			if (line.Length > 0 && !line.StartsWith("#")) lines.Add(line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries));
 		}
-		lines.Sort((a, b) => Seconds(a[0]).CompareTo(Seconds(b[0])));
+		lines = lines.OrderBy(words => Seconds(words[0])).ToList(); // stable: lines of the same time keep the file's order
 		Game.Boot(EngineHost.DataFolder);
 		EngineHost.LoadScene("Intro");
 		float end = lines.Count > 0 ? Seconds(lines[lines.Count - 1][0]) + Tail : Tail;

@@ -66,6 +66,8 @@ public class MenuTests
 	[Fact]
 	public void StoryPagesIntoTheEpisodeAndBackToStageSelect() {
 		Play.Boot("Story");
+		foreach (string part in new[] { "EpisodeImage", "BtnPlayStory", "BtnPrevStory" })
+			Assert.Same(GameObject.Find("StoryPanel").transform, GameObject.Find(part).transform.parent);
 		GameObject story = GameObject.Find("Story");
 		story.SendMessage("NextClicked");
 		story.SendMessage("NextClicked");

@@ -28,6 +28,8 @@ public class ServicesTests
 		Play.Boot(player: "Ann");
 		GameData.Me.Data.SetScore("episode_1", 2500);
 		Assert.Equal("Fighter", GameData.Me.Achievement);
+		// 2500 is a quarter of the way from Fighter (2000) to the next badge (4000)
+		Assert.Equal(25L, GameData.Me.Data.Achievments["TEST_ACHIEVEMENT_ID_3"]);
 		Play.Tap("BtnLeaderBoard");
 		Play.Run(0.3f);
 		Assert.True(Play.Printed("TEST_LEADERBOARD_ID_EPISODE_1: 2500"));

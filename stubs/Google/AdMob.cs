@@ -90,6 +90,17 @@ namespace GoogleMobileAds.Api
 			if (AdClosed != null)
 				AdClosed(this, EventArgs.Empty);
 		}
+
+		public void Destroy()
+		{
+			loaded = false;
+			AdLoaded = null;
+			AdFailedToLoad = null;
+			AdOpened = null;
+			AdClosing = null;
+			AdClosed = null;
+			AdLeftApplication = null;
+		}
 	}
 
 	public class BannerView

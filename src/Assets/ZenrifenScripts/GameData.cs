@@ -22,8 +22,8 @@ public class GameData : MonoBehaviour {
 	private static bool isActivated = false;
 	private const float vw = 480f;
 	private const float vh = 320f;
-	private float uiWidthConstant = vw / Screen.width;
-	private float uiHeightConstant = vh / Screen.height;
+	private float uiWidthConstant;
+	private float uiHeightConstant;
 
 	public int AdPlayCountMin = 1;
 	public int AdPlayInterval = 2;
@@ -114,6 +114,8 @@ public class GameData : MonoBehaviour {
 	}
 	
 	void Awake () {
+		uiWidthConstant = vw / Screen.width;
+		uiHeightConstant = vh / Screen.height;
 		if (Me == null) {
 			DontDestroyOnLoad (gameObject);
 			Me = this;
@@ -139,7 +141,7 @@ public class GameData : MonoBehaviour {
 			AchievementText = "You are " + PlayServiceConstants.Instance.achievementNames [i - 1] +
 			". Score " + PlayServiceConstants.Instance.achievementUnlocksAt [i] +
 				" to achieve " + PlayServiceConstants.Instance.achievementNames [i] + " badge";
-			float achievmentProgressPercentage = (Data.BestScore * 100f) / (PlayServiceConstants.Instance.achievementUnlocksAt [i] - PlayServiceConstants.Instance.achievementUnlocksAt [i - 1]);
+			float achievmentProgressPercentage = ((Data.BestScore - PlayServiceConstants.Instance.achievementUnlocksAt [i - 1]) * 100f) / (PlayServiceConstants.Instance.achievementUnlocksAt [i] - PlayServiceConstants.Instance.achievementUnlocksAt [i - 1]);
 			if (!Data.Achievments.ContainsKey(PlayServiceConstants.Instance.achievementIDs [i])) {
 				Data.Achievments.Add (PlayServiceConstants.Instance.achievementIDs [i], (long)achievmentProgressPercentage);
 			} else {
@@ -537,6 +539,7 @@ public class GameData : MonoBehaviour {
 		LOGOBJECT.Log ("G+ XA :" + status);
 		if (status == GooglePlayGames.BasicApi.SavedGame.SavedGameRequestStatus.Success) {
 			if (playServiceGameSaving) {
+				playServiceGameSaving = false;
 				SaveGameData(game);
 			} else {
 				LoadGameData(game);
@@ -591,8 +594,8 @@ public class GameData : MonoBehaviour {
 	}
 
 	public void OnSavedGameWritten(GooglePlayGames.BasicApi.SavedGame.SavedGameRequestStatus status, GooglePlayGames.BasicApi.SavedGame.ISavedGameMetadata game) {
-		currentSavedGameName = game.Filename;
 		if (status == GooglePlayGames.BasicApi.SavedGame.SavedGameRequestStatus.Success) {
+			currentSavedGameName = game.Filename;
 			LOGOBJECT.Log ("G+ XW [OK] " + currentSavedGameName);
 			if (!GameData.Me.Data.ExtraData.ContainsKey(KEY_SAVED_GAMES_ENABLED)) {
 				GameData.Me.Data.ExtraData.Add (KEY_SAVED_GAMES_ENABLED, "SAVED");

@@ -100,8 +100,12 @@ public class BELVETRA_Admob : MonoBehaviour
 	/// </summary>
 	void OnDestroy ()
 	{
-		if(me == this)
+		if(bannerView != null)
+			bannerView.Destroy();
+		if(me == this){
 			me = null;
+			interestialAd.Destroy();
+		}
 	}
 	#endregion
 
