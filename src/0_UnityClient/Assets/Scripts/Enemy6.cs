@@ -67,7 +67,7 @@ public class Enemy6 : EnemyControl
 							Fire.Instantiate(CurrentFire, AttackObject.position, Quaternion.Euler(transform.rotation.eulerAngles.x, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z + 10f)).Speed = 3f;
 							Fire.Instantiate(CurrentFire, AttackObject.position, Quaternion.Euler(transform.rotation.eulerAngles.x, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z - 10f)).Speed = 3f;
 						}
-						else if (PlayerInput.Instance != null)
+						else
 						{
 							Quaternion q = Quaternion.LookRotation(PlayerInput.Instance.transform.position - AttackObject.position);
 							q.Set(0, 0, q.z, q.w);
