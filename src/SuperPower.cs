@@ -42,7 +42,7 @@ public class SuperPower : MonoBehaviour
 	{
 		if (state == 0)
 		{
-			GameData.Me.Effect_TimeWrapStart(1.1f, 0.1f, 0.6f, 0.3f);
+			GameData.Me.Effect_TimeWrapStart(GameData.GAME_SPEED, 0.1f, 0.6f, 0.3f);
 			state = 1;
 		}
 	}

@@ -130,7 +130,7 @@ public class StageObject : MonoBehaviour
         }
         _instance = this;
 
-        Time.timeScale = 1.1f;
+        Time.timeScale = GameData.GAME_SPEED;
 
         StagePlane = GetComponent<IPlan>();
         if (StagePlane != null)

@@ -222,7 +222,7 @@ public class JoystickFree : MonoBehaviour
 
                     GameData.Me.ClickSound();
 
-                    if (Time.timeScale == 1f || Time.timeScale == 1.1f)
+                    if (Time.timeScale == 1f || Time.timeScale == GameData.GAME_SPEED)
                     {
 
                         Time.timeScale = 0;
@@ -246,7 +246,7 @@ public class JoystickFree : MonoBehaviour
                     if (PlayerInput.IsActive())
                     {
 
-                        if (Time.timeScale == 1f || Time.timeScale == 1.1f)
+                        if (Time.timeScale == 1f || Time.timeScale == GameData.GAME_SPEED)
                         {
 
                             Time.timeScale = 0;
@@ -264,7 +264,7 @@ public class JoystickFree : MonoBehaviour
                         {
                             HaptickFeedback.Feedback(hit.transform.localScale.x, hit.transform.localScale.x * 0.85f, 0.2f, hit.transform.gameObject, () =>
                             {
-                                Time.timeScale = 1.1f;
+                                Time.timeScale = GameData.GAME_SPEED;
                                 IngameMenu.SetActive(false);
                                 GameData.Me.ToogleSound(true, false);
                                 showControla(true);
@@ -299,7 +299,7 @@ public class JoystickFree : MonoBehaviour
                         LOGOBJECT.Log("## " + PlayerData.PlayTime);
                     }
                     GameData.Me.ShowAd();
-                    Time.timeScale = 1.1f;
+                    Time.timeScale = GameData.GAME_SPEED;
                     GameData.Me.AudioLevelSource.Stop();
                     GameData.Me.SuperPowerCount = 0;
                     Application.LoadLevel(GameData.Me.Stage.StagePlane.DNAME);
@@ -321,7 +321,7 @@ public class JoystickFree : MonoBehaviour
                     }
                     GameData.Me.ShowAd();
                     GameData.tryAgain.Set(string.Empty, 0);
-                    Time.timeScale = 1.1f;
+                    Time.timeScale = GameData.GAME_SPEED;
                     GameData.Me.AudioLevelSource.Stop();
                     GameData.Me.SuperPowerCount = 0;
 
@@ -344,7 +344,7 @@ public class JoystickFree : MonoBehaviour
 
                     }
                     GameData.Me.ShowAd();
-                    Time.timeScale = 1.1f;
+                    Time.timeScale = GameData.GAME_SPEED;
                     GameData.Me.ToogleSound(false, true);
                     GameData.Me.SuperPowerCount = 0;
                     Application.LoadLevel("Intro");
@@ -633,7 +633,7 @@ public class JoystickFree : MonoBehaviour
     {
         IngameMenu.SetActive(false);
         DieMenu.SetActive(false);
-        Time.timeScale = 1.1f;
+        Time.timeScale = GameData.GAME_SPEED;
         IngameMenu.SetActive(false);
         GameData.Me.ToogleSound(true, false);
         showControla(true);
