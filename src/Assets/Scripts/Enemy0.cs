@@ -46,7 +46,6 @@ public class Enemy0 : EnemyControl {
 			} else if ( x > FireUpTime2) {
 				Quaternion q = Quaternion.LookRotation(PlayerInput.Instance.transform.position - AttackObject.position);
 				q.Set (0f, 0f, q.z, q.w);
-				Vector3 right = new Vector3(0, 0, 1);
 				Fire.Instantiate (CurrentFire, AttackObject.position, q).Speed = 3f;
 			}
 

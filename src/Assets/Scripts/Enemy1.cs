@@ -35,27 +35,24 @@ public class Enemy1 : EnemyControl {
 			switch (fireState)
 			{
 			case 0:
-				Vector3 right = new Vector3(0, 0, 1);
-				Fire.Instantiate (CurrentFire, AttackObject.position, Quaternion.AngleAxis (Random.Range(-30, 30), right)).Speed = 3;
-				Fire.Instantiate (CurrentFire, AttackObject.position, Quaternion.AngleAxis (Random.Range(-30, 30), right)).Speed = 3;
+				Fire.Instantiate (CurrentFire, AttackObject.position, Quaternion.AngleAxis (Random.Range(-30, 30), Vector3.forward)).Speed = 3;
+				Fire.Instantiate (CurrentFire, AttackObject.position, Quaternion.AngleAxis (Random.Range(-30, 30), Vector3.forward)).Speed = 3;
 				break;
 				
 			case 1:
-				Vector3 right2 = new Vector3(0, 0, 1);
-				Fire.Instantiate (CurrentFire, AttackObject.position, Quaternion.AngleAxis (40, right2)).Speed = 3;
-				Fire.Instantiate (CurrentFire, AttackObject.position, Quaternion.AngleAxis (20, right2)).Speed = 3;
-				Fire.Instantiate (CurrentFire, AttackObject.position, Quaternion.AngleAxis (0, right2)).Speed = 3;
-				Fire.Instantiate (CurrentFire, AttackObject.position, Quaternion.AngleAxis (-20, right2)).Speed = 3;
-				Fire.Instantiate (CurrentFire, AttackObject.position, Quaternion.AngleAxis (-40, right2)).Speed = 3;
+				Fire.Instantiate (CurrentFire, AttackObject.position, Quaternion.AngleAxis (40, Vector3.forward)).Speed = 3;
+				Fire.Instantiate (CurrentFire, AttackObject.position, Quaternion.AngleAxis (20, Vector3.forward)).Speed = 3;
+				Fire.Instantiate (CurrentFire, AttackObject.position, Quaternion.AngleAxis (0, Vector3.forward)).Speed = 3;
+				Fire.Instantiate (CurrentFire, AttackObject.position, Quaternion.AngleAxis (-20, Vector3.forward)).Speed = 3;
+				Fire.Instantiate (CurrentFire, AttackObject.position, Quaternion.AngleAxis (-40, Vector3.forward)).Speed = 3;
 				
 				
 				break;
 				
 			case 2:
-				Vector3 right3 = new Vector3(0, 0, 1);
-				Fire.Instantiate (CurrentFire, AttackObject.position, Quaternion.AngleAxis (Random.Range(-30, 30), right3)).Speed = 3;
-				Fire.Instantiate (CurrentFire, AttackObject.position, Quaternion.AngleAxis (Random.Range(-30, 30), right3)).Speed = 3;
-				Fire.Instantiate (CurrentFire, AttackObject.position, Quaternion.AngleAxis (Random.Range(-30, 30), right3)).Speed = 3;
+				Fire.Instantiate (CurrentFire, AttackObject.position, Quaternion.AngleAxis (Random.Range(-30, 30), Vector3.forward)).Speed = 3;
+				Fire.Instantiate (CurrentFire, AttackObject.position, Quaternion.AngleAxis (Random.Range(-30, 30), Vector3.forward)).Speed = 3;
+				Fire.Instantiate (CurrentFire, AttackObject.position, Quaternion.AngleAxis (Random.Range(-30, 30), Vector3.forward)).Speed = 3;
 				break;
 				
 			}

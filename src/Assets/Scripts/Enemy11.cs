@@ -238,8 +238,6 @@ public class Enemy11 : EnemyControl
 
 	private IEnumerator railGunPoint(float interval, int count, Transform from)
 	{
-		Vector3 v = new Vector3(0, 0, 1);
-
 		while (count-- > 0)
 		{
 			Vector3 target;
@@ -259,8 +257,8 @@ public class Enemy11 : EnemyControl
 			Vector3 eulers = q.eulerAngles;
 
 			Fire.Instantiate(CurrentFire, pos, q).Speed = 4f;	
-			Fire.Instantiate(CurrentFire, pos, Quaternion.AngleAxis(eulers.z + 25f, v)).Speed = 4f;
-			Fire.Instantiate(CurrentFire, pos, Quaternion.AngleAxis(eulers.z - 25f, v)).Speed = 4f;
+			Fire.Instantiate(CurrentFire, pos, Quaternion.AngleAxis(eulers.z + 25f, Vector3.forward)).Speed = 4f;
+			Fire.Instantiate(CurrentFire, pos, Quaternion.AngleAxis(eulers.z - 25f, Vector3.forward)).Speed = 4f;
 
 			yield return new WaitForSeconds(interval);
 		}
@@ -292,8 +290,6 @@ public class Enemy11 : EnemyControl
 
 	private IEnumerator railGun(float interval, int count, Transform from, float change)
 	{
-		Vector3 v = new Vector3(0, 0, 1);
-
 		Vector3 target;
 		if (PlayerInput.Instance)
 		{
@@ -315,9 +311,9 @@ public class Enemy11 : EnemyControl
 		{
 
 			Vector3 pos = from.position;
-			Fire.Instantiate(CurrentFire, pos, Quaternion.AngleAxis(now, v)).Speed = 4f;
-			Fire.Instantiate(CurrentFire, pos, Quaternion.AngleAxis(now+30, v)).Speed = 4f;
-			Fire.Instantiate(CurrentFire, pos, Quaternion.AngleAxis(now - 30, v)).Speed = 4f;
+			Fire.Instantiate(CurrentFire, pos, Quaternion.AngleAxis(now, Vector3.forward)).Speed = 4f;
+			Fire.Instantiate(CurrentFire, pos, Quaternion.AngleAxis(now+30, Vector3.forward)).Speed = 4f;
+			Fire.Instantiate(CurrentFire, pos, Quaternion.AngleAxis(now - 30, Vector3.forward)).Speed = 4f;
 
 			now += change;
 			yield return new WaitForSeconds(interval);
@@ -327,8 +323,6 @@ public class Enemy11 : EnemyControl
 	
 	private IEnumerator railGun2(float interval, int count, Vector3 from, float change)
 	{
-		Vector3 v = new Vector3(0, 0, 1);
-
 		Vector3 target;
 		if (PlayerInput.Instance)
 		{
@@ -347,9 +341,9 @@ public class Enemy11 : EnemyControl
 		while (count-- > 0)
 		{
 
-			Fire2.Instantiate(CurrentFire2, from, Quaternion.AngleAxis(now, v));
-			Fire2.Instantiate(CurrentFire2, from, Quaternion.AngleAxis(now + 30, v));
-			Fire2.Instantiate(CurrentFire2, from, Quaternion.AngleAxis(now - 30, v));
+			Fire2.Instantiate(CurrentFire2, from, Quaternion.AngleAxis(now, Vector3.forward));
+			Fire2.Instantiate(CurrentFire2, from, Quaternion.AngleAxis(now + 30, Vector3.forward));
+			Fire2.Instantiate(CurrentFire2, from, Quaternion.AngleAxis(now - 30, Vector3.forward));
 
 			now += change;
 			yield return new WaitForSeconds(interval);

@@ -6,7 +6,7 @@ public class EnemyHitPrefab : ObjectPool {
 
 	public static List<ObjectPool> PooledObjects = new List<ObjectPool>();
 	public static EnemyHitPrefab Instantiate(GameObject prefab, Vector3 position, Quaternion rotation) {
-		EnemyHitPrefab obj = ((EnemyHitPrefab)Pool (PooledObjects));
+		EnemyHitPrefab obj = (EnemyHitPrefab)Pool (PooledObjects);
 		if (obj != null) {
 			obj.transform.position = position;
 			obj.transform.rotation = rotation;
@@ -36,7 +36,7 @@ public class EnemyHitPrefab : ObjectPool {
 		if(_waitForFrame--<=0) {
 			Return (this);
 		} else {
-			((SpriteRenderer)GetComponent<Renderer>()).sprite = sprites[UnityEngine.Random.Range(0, sprites.Count)];
+			GetComponent<SpriteRenderer>().sprite = sprites[UnityEngine.Random.Range(0, sprites.Count)];
 		}
 	}
 }

@@ -85,7 +85,7 @@ public class GunTurretStage4 : MonoBehaviour {
 			GameData.Score += Life;
 			GetComponent<SpriteRenderer> ().sprite = SpriteSilo;
 			IsTurretActivated = false;
-			Instantiate (ExplosionPrefab, transform.position, Quaternion.Euler (0, 0, (float)Random.Range (0, 359)));
+			Instantiate (ExplosionPrefab, transform.position, Quaternion.Euler (0, 0, Random.Range (0, 359)));
 		}
 	}
 

@@ -37,8 +37,8 @@ public class StageCredits : MonoBehaviour
 		
 		Rect newSize = txtrArtist.pixelInset;
 		
-		newSize.height = (float)GameData.Me.TextSize((int)newSize.height);
-		newSize.width = (float)GameData.Me.TextSize((int)newSize.width);
+		newSize.height = GameData.Me.TextSize((int)newSize.height);
+		newSize.width = GameData.Me.TextSize((int)newSize.width);
 		txtrArtist.pixelInset = newSize;
 		txtrSound.pixelInset = newSize;
 		txtrWeb.pixelInset = newSize;

@@ -151,9 +151,8 @@ public class EnemyControl : MonoBehaviour {
 
 		if (Health <= 0) {
 			if (ExplosionPrefab != null) {
-				GameObject expolsion 
-				= GameObject.Instantiate(ExplosionPrefab, 
-					transform.position, Quaternion.identity) as GameObject;
+				GameObject.Instantiate(ExplosionPrefab, 
+					transform.position, Quaternion.identity);
 			}
 			GameData.Score += GameData.Me.Stage.StagePlane.ScoreMultiplier * Health;
 			DestroyEnemy();

@@ -695,9 +695,7 @@ public class PlayerInput : MonoBehaviour {
 		}
 		else
 		{
-			{
-				transform.position = new Vector3(transform.position.x, transform.position.y + (Mathf.Sin(Time.time * 3) * Time.deltaTime * 0.3f), transform.position.z);
-			}
+			transform.position = new Vector3(transform.position.x, transform.position.y + (Mathf.Sin(Time.time * 3) * Time.deltaTime * 0.3f), transform.position.z);
 		}
 		
 		magnitude		= 0;

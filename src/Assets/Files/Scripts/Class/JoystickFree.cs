@@ -69,10 +69,6 @@ public class JoystickFree : MonoBehaviour
         ArrowObject3.gameObject.SetActive(false);
         StartPointObject.gameObject.SetActive(false);
         xpos = (int)(Screen.width * 0.5f);
-        float offy = (10 / Screen.height);
-        float offx = (10 / Screen.width);
-        float scaleX = Screen.width / 1280f;
-        float scaleY = Screen.height / 800f;
         if (BELVETRA_Admob.Instance != null)
         {
             LOGOBJECT.Log("AdLoaded callback added...");
@@ -184,14 +180,14 @@ public class JoystickFree : MonoBehaviour
                         {
 
                             GameData.Me.EnableSound = false;
-                            hit.transform.GetComponent<Renderer>().GetComponent<SpriteRenderer>().sprite = spriteSoundOff;
+                            hit.transform.GetComponent<SpriteRenderer>().sprite = spriteSoundOff;
 
                         }
                         else
                         {
 
                             GameData.Me.EnableSound = true;
-                            hit.transform.GetComponent<Renderer>().GetComponent<SpriteRenderer>().sprite = spriteSoundOn;
+                            hit.transform.GetComponent<SpriteRenderer>().sprite = spriteSoundOn;
                         }
                     }, false);
 
@@ -205,14 +201,14 @@ public class JoystickFree : MonoBehaviour
                         {
 
                             GameData.Me.EnableMusic = false;
-                            hit.transform.GetComponent<Renderer>().GetComponent<SpriteRenderer>().sprite = spriteMusicOff;
+                            hit.transform.GetComponent<SpriteRenderer>().sprite = spriteMusicOff;
 
                         }
                         else
                         {
 
                             GameData.Me.EnableMusic = true;
-                            hit.transform.GetComponent<Renderer>().GetComponent<SpriteRenderer>().sprite = spriteMusicOn;
+                            hit.transform.GetComponent<SpriteRenderer>().sprite = spriteMusicOn;
                         }
                     }, false);
 
