@@ -37,51 +37,51 @@ public class Stage1Plan : Plan
         Debug.Log("Plan Stage1 ");
 
         stage.IntensivePowerUp = 1;
-        for (; EnemyControl.CountTotalDestryed() < 5; )
+        while (EnemyControl.CountTotalDestryed() < 5)
         {
             yield return new WaitForSeconds(3);
             if (EnemyControl.CountTotalInstance() < 2)
                 initEnemy(1);
         }
-        for (; EnemyControl.CountTotalInstance() > 0; ) yield return new WaitForSeconds(1);
+        while (EnemyControl.CountTotalInstance() > 0) yield return new WaitForSeconds(1);
         stage.IntensivePowerUp++;
         ScoreChangeObject.Create(GameObject.Find("StageCenter").transform, StageObject.Instance().Prefab_ScoreChangeObject, "Lets bring on the hit!!", 0).MaxChange = 0;
 
-        for (; EnemyControl.CountTotalDestryed() < 12; )
+        while (EnemyControl.CountTotalDestryed() < 12)
         {
             yield return new WaitForSeconds(2);
             if (EnemyControl.CountTotalInstance() < 2)
                 initEnemy(1 + EnemyControl.CountTotalDestryed() % 2);
             Debug.Log("Plan Stage1 : 2");
         }
-        for (; EnemyControl.CountTotalInstance() > 0; ) yield return new WaitForSeconds(1);
+        while (EnemyControl.CountTotalInstance() > 0) yield return new WaitForSeconds(1);
         stage.IntensivePowerUp++;
 
         stage.IntensivePowerUp += 2;
-        for (; EnemyControl.CountTotalDestryed() < 22; )
+        while (EnemyControl.CountTotalDestryed() < 22)
         {
             yield return new WaitForSeconds(2);
             if (EnemyControl.CountTotalInstance() < 3)
                 initEnemy(1 + EnemyControl.CountTotalDestryed() % 2);
             Debug.Log("Plan Stage1 : 3");
         }
-        for (; EnemyControl.CountTotalInstance() > 0; ) yield return new WaitForSeconds(1);
+        while (EnemyControl.CountTotalInstance() > 0) yield return new WaitForSeconds(1);
         stage.IntensivePowerUp += 2;
         stage.IntensiveMisile += 3;
-        for (; EnemyControl.CountTotalInstance() > 0; ) yield return new WaitForSeconds(1);
+        while (EnemyControl.CountTotalInstance() > 0) yield return new WaitForSeconds(1);
         ScoreChangeObject.Create(GameObject.Find("StageCenter").transform, StageObject.Instance().Prefab_ScoreChangeObject, "Alright! Real battle starts now!", 0).MaxChange = 0;
-        for (; EnemyControl.CountTotalDestryed() < 60; )
+        while (EnemyControl.CountTotalDestryed() < 60)
         {
             yield return new WaitForSeconds(1);
             if (EnemyControl.CountTotalInstance() < 4)
                 initEnemy(1 + EnemyControl.CountTotalDestryed() % 2);
             Debug.Log("Plan Stage1 : 4");
         }
-        for (; EnemyControl.CountTotalInstance() > 0; ) yield return new WaitForSeconds(1);
+        while (EnemyControl.CountTotalInstance() > 0) yield return new WaitForSeconds(1);
         stage.IntensivePowerUp++;
         stage.IntensiveMisile += 5;
 
-        for (; EnemyControl.CountTotalDestryed() < 10000; )
+        while (EnemyControl.CountTotalDestryed() < 10000)
         {
             yield return new WaitForSeconds(2);
             if (EnemyControl.CountTotalInstance() < 6f + Time.time / 100)
@@ -93,7 +93,7 @@ public class Stage1Plan : Plan
             Debug.Log("Plan Stage1 : 5");
         }
 
-        for (; EnemyControl.CountTotalInstance() > 0; ) yield return new WaitForSeconds(1);
+        while (EnemyControl.CountTotalInstance() > 0) yield return new WaitForSeconds(1);
 
         GameData.Me.ClearAllFire();
         GameData.Me.Player.FireAuto = false;
@@ -107,11 +107,11 @@ public class Stage1Plan : Plan
         yield return new WaitForSeconds(1);
 
         PlayerMover.Attach(GameData.Me.Player.gameObject, GameData.Me.Player.transform, GameData.Me.Stage.PlayerStay, 2);
-        for (; !GameData.Me.Player.MoverCompleted; ) yield return new WaitForSeconds(1);
+        while (!GameData.Me.Player.MoverCompleted) yield return new WaitForSeconds(1);
         yield return new WaitForSeconds(2);
         GameData.Me.ShowUpdate("Score " + GameData.Score);
         PlayerMover.Attach(GameData.Me.Player.gameObject, GameData.Me.Stage.PlayerStay, GameData.Me.Stage.PlayerEnd, 5);
-        for (; !GameData.Me.Player.MoverCompleted; ) yield return new WaitForSeconds(1);
+        while (!GameData.Me.Player.MoverCompleted) yield return new WaitForSeconds(1);
         yield return new WaitForSeconds(2);
 
         GameData.Me.ShowAd();
