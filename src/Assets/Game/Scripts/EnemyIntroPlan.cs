@@ -21,39 +21,39 @@ public class EnemyIntroPlan : MonoBehaviour {
 	}
 
 	public static EnemyIntroPlan Create(GameObject go, GameObject dest, float speed) {
-		EnemyIntroPlan userData = go.AddComponent <EnemyIntroPlan> ();
-		userData.Destination = dest;
-		userData.Speed = speed;
-		return userData;
+		EnemyIntroPlan plan = go.AddComponent <EnemyIntroPlan> ();
+		plan.Destination = dest;
+		plan.Speed = speed;
+		return plan;
 	}
 
 	public static EnemyIntroPlan CreateIntro(GameObject go, GameObject dest, float speed) {
-		EnemyIntroPlan userData = go.AddComponent <EnemyIntroPlan> ();
+		EnemyIntroPlan plan = go.AddComponent <EnemyIntroPlan> ();
 		go.transform.position = StageObject.Instance().getPlatformObjectInit().transform.position;
-		userData.Destination = dest;
-		userData.Speed = speed;
-		return userData;
+		plan.Destination = dest;
+		plan.Speed = speed;
+		return plan;
 	}
 
 	public static EnemyIntroPlan CreateIntro(GameObject go, float speed) {
-		EnemyIntroPlan userData = go.AddComponent <EnemyIntroPlan> ();
+		EnemyIntroPlan plan = go.AddComponent <EnemyIntroPlan> ();
 		go.transform.position = StageObject.Instance().getPlatformObjectInit().transform.position;
-		userData.Destination = StageObject.Instance().getPlatformObject();
-		userData.Speed = speed;
-		return userData;
+		plan.Destination = StageObject.Instance().getPlatformObject();
+		plan.Speed = speed;
+		return plan;
 	}
 
 	public static EnemyIntroPlan CreateMover(GameObject go, GameObject dest, float speed) {
-		EnemyIntroPlan userData = go.AddComponent <EnemyIntroPlan> ();
-		userData.Destination = dest;
-		userData.Speed = speed;
-		return userData;
+		EnemyIntroPlan plan = go.AddComponent <EnemyIntroPlan> ();
+		plan.Destination = dest;
+		plan.Speed = speed;
+		return plan;
 	}
 
 	public static EnemyIntroPlan CreateMover(GameObject go, float speed) {
-		EnemyIntroPlan userData = go.AddComponent <EnemyIntroPlan> ();
-		userData.Destination = StageObject.Instance().getPlatformObject();
-		userData.Speed = speed;
-		return userData;
+		EnemyIntroPlan plan = go.AddComponent <EnemyIntroPlan> ();
+		plan.Destination = StageObject.Instance().getPlatformObject();
+		plan.Speed = speed;
+		return plan;
 	}
 }

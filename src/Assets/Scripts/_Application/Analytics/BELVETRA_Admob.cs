@@ -118,15 +118,15 @@ public class BELVETRA_Admob : MonoBehaviour
 
 	public void InterestialAd_Load(){
 		// cas required setings for child directed
-		var a = new AdRequest.Builder();
+		var builder = new AdRequest.Builder();
 		#if UNITY_ANDROID
 		GooglePlayGames.PlayGamesPlatform platform = GooglePlayGames.PlayGamesPlatform.Instance;
 		if(platform.IsAuthenticated() && platform.localUser != null && platform.localUser.underage){ 
-			a.AddKeyword("Underage");
-			a.AddKeyword("Kid");
+			builder.AddKeyword("Underage");
+			builder.AddKeyword("Kid");
 		}
 		#endif
-		interestialAd.LoadAd(a.Build());
+		interestialAd.LoadAd(builder.Build());
 	}
 
 	public void InterestialAd_Show(){
