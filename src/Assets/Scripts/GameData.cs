@@ -68,7 +68,6 @@ public class GameData : MonoBehaviour {
 	public GameObject ScreenBlockerGame;
 	public Texture2D SaveGameImage;
 
-	public static bool CanTryAagain = false;
 	public static bool CanTryAgain = false;
 
 	public static TryAgainObject tryAgain = new TryAgainObject();
@@ -322,26 +321,26 @@ public class GameData : MonoBehaviour {
 
 	internal void ShowUpdate(string text) {
 		ScoreChangeObject.ClearAll (0);
-		ScoreChangeObject GO = ScoreChangeObject.Create (StageCenterObject, StageObject.Instance ().Prefab_ScoreChangeObject, text, 0);
-		GO.MaxChange = 0.0f;
+		ScoreChangeObject sco = ScoreChangeObject.Create (StageCenterObject, StageObject.Instance ().Prefab_ScoreChangeObject, text, 0);
+		sco.MaxChange = 0.0f;
 	}
 
 	internal void BossUpdate(string text) {
 		ScoreChangeObject.ClearAll (1);
-		ScoreChangeObject GO = ScoreChangeObject.Create (BossUpdateObject, StageObject.Instance ().Prefab_ScoreChangeObject, text, null, 1);
-		GO.MaxChange = 0.0f;
+		ScoreChangeObject sco = ScoreChangeObject.Create (BossUpdateObject, StageObject.Instance ().Prefab_ScoreChangeObject, text, null, 1);
+		sco.MaxChange = 0.0f;
 	}
 
 	internal void PlayerUpdate(string text) {
 		ScoreChangeObject.ClearAll (2);
-		ScoreChangeObject GO = ScoreChangeObject.Create (PlayerUpdateObject, StageObject.Instance ().Prefab_ScoreChangeObject, text, null, 2);
-		GO.MaxChange = -1f;
+		ScoreChangeObject sco = ScoreChangeObject.Create (PlayerUpdateObject, StageObject.Instance ().Prefab_ScoreChangeObject, text, null, 2);
+		sco.MaxChange = -1f;
 	}
 
 	internal void ShowWave(string text) {
 		ScoreChangeObject.ClearAll (5);
-		ScoreChangeObject GO = ScoreChangeObject.Create(StageCenterObject, StageObject.Instance().Prefab_ScoreChangeObject, text, Cache.StyleScreenDialog, 5);
-		GO.MaxChange = -100f;
+		ScoreChangeObject sco = ScoreChangeObject.Create(StageCenterObject, StageObject.Instance().Prefab_ScoreChangeObject, text, Cache.StyleScreenDialog, 5);
+		sco.MaxChange = -100f;
 	}
 
 	internal void ClearAllFire() {
